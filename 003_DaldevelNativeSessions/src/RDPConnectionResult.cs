@@ -1,0 +1,15 @@
+namespace Daldevel.NativeSessions
+{
+    /// <summary>
+    /// Value type: copies are independent, and a default instance has ErrorCode 0 and Succesful
+    /// false.
+    /// </summary>
+    public struct RDPConnectionResult
+    {
+        public int ErrorCode { get; set; }
+        /// <summary>
+        /// Spelled as written; renaming it changes the public member name.
+        /// </summary>
+        public bool Succesful { get; set; }
+    }
+}
