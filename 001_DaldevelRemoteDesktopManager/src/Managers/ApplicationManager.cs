@@ -12,15 +12,11 @@ using System.Text;
 using System.Windows.Forms;
 
 using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.RemoteDesktopManager.Business.Macro;
 using Daldevel.Utils;
-using Daldevel.RemoteDesktopManager.Business.MacroEvent;
-using Daldevel.RemoteDesktopManager.Business.Plugin;
-using Daldevel.RemoteDesktopManager.Business.RequestHandler;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.RemoteDesktopManager.Kernel;
 using System.Reflection;
-using NativeSessions;
+using Daldevel.NativeSessions;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {

@@ -138,8 +138,9 @@ internal sealed class WaylandIdleDetector : IIdleDetector
             Bind(seatName, "wl_seat", seatVersion, SEAT_ID);
             Bind(notifierName, "ext_idle_notifier_v1", notifierVersion, NOTIFIER_ID);
 
-            // The notification request is chosen by the negotiated notifier version.
-            var getIdleNotification = notifierVersion >= 2 ? (ushort)1 : (ushort)0;
+            // get_idle_notification is request 1 of ext_idle_notifier_v1 in every version (0 is
+            // destroy).
+            const ushort getIdleNotification = 1;
             Send(NOTIFIER_ID, getIdleNotification, w =>
             {
                 w.PutUInt(NOTIFICATION_ID);
@@ -204,8 +205,7 @@ internal sealed class WaylandIdleDetector : IIdleDetector
         else if (iface == "ext_idle_notifier_v1" && notifierName == 0)
         {
             notifierName = name;
-            // Capped at 2; with version 2 the notification request is opcode 1, otherwise opcode
-            // 0.
+            // Capped at 2, the highest version this class binds.
             notifierVersion = Math.Min(version, 2);
         }
     }

@@ -67,7 +67,7 @@ public static class ImageHelper
         int scaledWidth = (int)(svgSize.Width * scale);
         int scaledHeight = (int)(svgSize.Height * scale);
 
-        using var bitmap = new SKBitmap(scaledWidth, scaledHeight, opaque: false);
+        using var bitmap = new SKBitmap(scaledWidth, scaledHeight, isOpaque: false);
         using var canvas = new SKCanvas(bitmap);
         canvas.Clear(SKColors.Transparent);
         canvas.Scale(scale);

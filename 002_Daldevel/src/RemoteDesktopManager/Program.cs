@@ -61,8 +61,8 @@ namespace Daldevel.RemoteDesktopManager
         /// </summary>
         private static AppBuilder BuildAvaloniaApp()
         {
-            _ = typeof(Avalonia.Svg.SvgImageExtension).Assembly;
-            _ = typeof(Avalonia.Svg.Svg).Assembly;
+            _ = typeof(Avalonia.Svg.Skia.SvgImageExtension).Assembly;
+            _ = typeof(Avalonia.Svg.Skia.Svg).Assembly;
             
             var result =  AvaloniaProgram.BuildAvaloniaApp();
 

@@ -10,7 +10,6 @@ using Daldevel.Cryptography;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager.Business.Migrate;
 using Daldevel.RemoteDesktopManager.Managers;
-using Daldevel.RemoteDesktopManager.Managers.Migrate;
 using Daldevel.Utils;
 
 namespace Daldevel.RemoteDesktopManager.Business.Options
@@ -1008,6 +1007,25 @@ namespace Daldevel.RemoteDesktopManager.Business.Options
         /// </summary>
         [XmlIgnore]
         public SortableBindingList<string> Filters => filters;
+
+        [XmlIgnore]
+        public SortableBindingList<string> LogMessageFilters => logMessageFilters;
+
+        /// <summary>
+        /// Files to delete at the next start.
+        /// </summary>
+        public List<string> DeleteOnStartUp => deleteOnStartUp;
+
+        public string[] ExcludedTypes
+        {
+            get => excludedTypes.ToArray();
+            set
+            {
+                excludedTypes.Clear();
+                if (value != null)
+                    excludedTypes.AddRange(value);
+            }
+        }
 
         [DefaultValue(false)]
         public bool FilterTreeListOnlyOnEnterKey { get; set; }

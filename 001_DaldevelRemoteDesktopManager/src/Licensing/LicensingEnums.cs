@@ -1,0 +1,12 @@
+namespace Daldevel.Licensing.Enums
+{
+    public enum Product
+    {
+        RemoteDesktopManagerLinux
+    }
+
+    public enum ApplicationSource
+    {
+        RemoteDesktopManagerLinux
+    }
+}

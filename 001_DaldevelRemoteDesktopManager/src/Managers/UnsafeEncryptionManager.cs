@@ -1,0 +1,31 @@
+using Daldevel.Cryptography;
+
+namespace Daldevel.RemoteDesktopManager.Managers
+{
+    /// <summary>
+    /// Hides option values from a casual reader with a key the program itself knows; it is not
+    /// protection against someone who has the program.
+    /// </summary>
+    public static class UnsafeEncryptionManager
+    {
+        private const uint Iterations = 1;
+
+        public static string Obfuscate(string value, string key)
+        {
+            return Managed.EncryptWithPasswordAsBase64String(value, key, Iterations, null, CipherTextVersion.Latest);
+        }
+
+        public static string Deobfuscate(string value, string key)
+        {
+            return Managed.DecryptWithPasswordAsUtf8String(value, key, Iterations, null);
+        }
+    }
+
+    /// <summary>
+    /// Holds the master key, known once the application password has been given.
+    /// </summary>
+    public static class UnsafeAdvancedEncryptionManager
+    {
+        public static byte[] Masterkey { get; internal set; }
+    }
+}
