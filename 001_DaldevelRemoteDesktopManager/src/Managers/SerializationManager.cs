@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Text;
 using System.Xml;
-using System.Xml.Serialization;
 using Daldevel.Utils;
 
 namespace Daldevel.RemoteDesktopManager.Managers
@@ -40,7 +39,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             using var memory = new MemoryStream();
             using (var writer = XmlWriter.Create(memory, new XmlWriterSettings { Indent = true, Encoding = new UTF8Encoding(false) }))
             {
-                new XmlSerializer(value.GetType()).Serialize(writer, value);
+                SerializationUtils.GetSerializer(value.GetType()).Serialize(writer, value);
             }
 
             return memory.ToArray();
@@ -49,7 +48,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         public static object LoadObjectFromBytes(byte[] data, Type type)
         {
             using var memory = new MemoryStream(data);
-            return new XmlSerializer(type).Deserialize(memory);
+            return SerializationUtils.GetSerializer(type).Deserialize(memory);
         }
 
         public static string SaveObjectToString(object value)

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.IO;
 using System.Xml.Serialization;
 
@@ -9,10 +10,21 @@ namespace Daldevel.Utils
     /// </summary>
     public static class SerializationUtils
     {
+        private static readonly ConcurrentDictionary<Type, XmlSerializer> Serializers = new ConcurrentDictionary<Type, XmlSerializer>();
+
+        /// <summary>
+        /// One serializer per type, built from the type itself: a pre-generated serializer
+        /// assembly that a type names is not looked for, since none ships with the program.
+        /// </summary>
+        public static XmlSerializer GetSerializer(Type type)
+        {
+            return Serializers.GetOrAdd(type, t => new XmlSerializer(t, null, Type.EmptyTypes, null, null));
+        }
+
         public static string SaveObjectToString(object value)
         {
             using var writer = new StringWriter();
-            new XmlSerializer(value.GetType()).Serialize(writer, value);
+            GetSerializer(value.GetType()).Serialize(writer, value);
             return writer.ToString();
         }
 
@@ -24,7 +36,7 @@ namespace Daldevel.Utils
             try
             {
                 using var reader = new StringReader(value);
-                return (T)new XmlSerializer(typeof(T)).Deserialize(reader);
+                return (T)GetSerializer(typeof(T)).Deserialize(reader);
             }
             catch (InvalidOperationException) when (!throwOnError)
             {

@@ -49,6 +49,14 @@ namespace Daldevel.RemoteDesktopManager.Business
         [DefaultValue(null)]
         public string SafeApplicationPassword { get; set; }
 
+        /// <summary>
+        /// Each launch runs its own instance. Kept as an attribute of the root element, where
+        /// OptionManager.AllowMultiInstance reads it before the options load.
+        /// </summary>
+        [XmlAttribute]
+        [DefaultValue(false)]
+        public bool AllowMultiInstance { get; set; }
+
         public AIConfiguration AI { get; set; } = new AIConfiguration();
 
         public ProxySettings DefaultProxy { get; set; } = new ProxySettings();

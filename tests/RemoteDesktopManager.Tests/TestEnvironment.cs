@@ -1,0 +1,43 @@
+using System;
+using System.IO;
+using System.Runtime.CompilerServices;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Daldevel.RemoteDesktopManager.Tests
+{
+    /// <summary>
+    /// Points HOME, the XDG folders and the temporary folder at a folder of the test run before
+    /// any test touches the program's classes, so that nothing of the user's is read or written.
+    /// </summary>
+    public static class TestEnvironment
+    {
+        public static string Root { get; private set; }
+
+        [ModuleInitializer]
+        public static void Initialize()
+        {
+            Root = Directory.CreateTempSubdirectory("rdm-tests-").FullName;
+            foreach (var (name, folder) in new[] { ("HOME", "home"), ("XDG_DATA_HOME", "home/.local/share"), ("XDG_CONFIG_HOME", "home/.config"), ("XDG_CACHE_HOME", "home/.cache"), ("TMPDIR", "tmp") })
+            {
+                var path = Path.Combine(Root, folder);
+                Directory.CreateDirectory(path);
+                Environment.SetEnvironmentVariable(name, path);
+            }
+
+            Environment.SetEnvironmentVariable("GSETTINGS_BACKEND", "memory");
+        }
+
+        public static string OptionFolder => Path.Combine(Root, "home/.local/share/Daldevel/RemoteDesktopManager");
+
+        /// <summary>
+        /// Removes the option folder, for a test that starts from a new installation.
+        /// </summary>
+        public static void ResetOptionFolder()
+        {
+            if (Directory.Exists(OptionFolder))
+                Directory.Delete(OptionFolder, true);
+        }
+    }
+}
