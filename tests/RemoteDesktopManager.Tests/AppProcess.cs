@@ -1,0 +1,157 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Runtime.InteropServices;
+using System.Threading;
+
+namespace Daldevel.RemoteDesktopManager.Tests
+{
+    /// <summary>
+    /// Runs the built program as a user would, in the test's environment (HOME and the XDG
+    /// folders of TestEnvironment), and finds and closes its windows through the X server.
+    /// </summary>
+    public sealed class AppProcess : IDisposable
+    {
+        private readonly Process process;
+
+        private AppProcess(Process process)
+        {
+            this.process = process;
+        }
+
+        public int ExitCode => process.ExitCode;
+
+        public static AppProcess Start(params string[] arguments)
+        {
+            var startInfo = new ProcessStartInfo(Path.Combine(AppContext.BaseDirectory, "RemoteDesktopManager"))
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true
+            };
+            foreach (var argument in arguments)
+            {
+                startInfo.ArgumentList.Add(argument);
+            }
+
+            var process = Process.Start(startInfo);
+            process.OutputDataReceived += (_, _) => { };
+            process.ErrorDataReceived += (_, _) => { };
+            process.BeginOutputReadLine();
+            process.BeginErrorReadLine();
+            return new AppProcess(process);
+        }
+
+        public bool WaitForExit(TimeSpan timeout)
+        {
+            return process.WaitForExit((int)timeout.TotalMilliseconds);
+        }
+
+        public void Dispose()
+        {
+            if (!process.HasExited)
+                process.Kill(true);
+            process.Dispose();
+        }
+
+        /// <summary>
+        /// The visible windows whose title contains the text, waiting up to the timeout for one.
+        /// </summary>
+        public static long[] WaitForWindows(string title, TimeSpan timeout)
+        {
+            var stopwatch = Stopwatch.StartNew();
+            do
+            {
+                var windows = Run("xdotool", "search", "--onlyvisible", "--name", title)
+                    .Split('\n', StringSplitOptions.RemoveEmptyEntries)
+                    .Select(long.Parse)
+                    .ToArray();
+                if (windows.Length > 0)
+                    return windows;
+
+                Thread.Sleep(250);
+            }
+            while (stopwatch.Elapsed < timeout);
+
+            return Array.Empty<long>();
+        }
+
+        public static string Run(string program, params string[] arguments)
+        {
+            var startInfo = new ProcessStartInfo(program) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
+            foreach (var argument in arguments)
+            {
+                startInfo.ArgumentList.Add(argument);
+            }
+
+            using var process = Process.Start(startInfo);
+            var output = process.StandardOutput.ReadToEnd();
+            process.WaitForExit();
+            return output;
+        }
+
+        /// <summary>
+        /// Asks the window to close as a window manager's close button does (WM_DELETE_WINDOW).
+        /// </summary>
+        public static void CloseWindow(long window)
+        {
+            var display = XOpenDisplay(null);
+            try
+            {
+                var message = new XClientMessageEvent
+                {
+                    type = ClientMessage,
+                    window = (IntPtr)window,
+                    message_type = XInternAtom(display, "WM_PROTOCOLS", false),
+                    format = 32,
+                    l0 = XInternAtom(display, "WM_DELETE_WINDOW", false),
+                    l1 = IntPtr.Zero
+                };
+                XSendEvent(display, (IntPtr)window, false, IntPtr.Zero, ref message);
+                XFlush(display);
+            }
+            finally
+            {
+                XCloseDisplay(display);
+            }
+        }
+
+        private const int ClientMessage = 33;
+
+        [StructLayout(LayoutKind.Sequential)]
+        private struct XClientMessageEvent
+        {
+            public int type;
+            public IntPtr serial;
+            public bool send_event;
+            public IntPtr display;
+            public IntPtr window;
+            public IntPtr message_type;
+            public int format;
+            public IntPtr l0;
+            public IntPtr l1;
+            public IntPtr l2;
+            public IntPtr l3;
+            public IntPtr l4;
+            // XEvent is 24 longs; the rest pads it.
+            public IntPtr pad0, pad1, pad2, pad3, pad4, pad5, pad6, pad7, pad8, pad9, pad10, pad11;
+        }
+
+        [DllImport("libX11.so.6")]
+        private static extern IntPtr XOpenDisplay(string name);
+
+        [DllImport("libX11.so.6")]
+        private static extern int XCloseDisplay(IntPtr display);
+
+        [DllImport("libX11.so.6")]
+        private static extern IntPtr XInternAtom(IntPtr display, string name, bool onlyIfExists);
+
+        [DllImport("libX11.so.6")]
+        private static extern int XSendEvent(IntPtr display, IntPtr window, bool propagate, IntPtr mask, ref XClientMessageEvent message);
+
+        [DllImport("libX11.so.6")]
+        private static extern int XFlush(IntPtr display);
+    }
+}
