@@ -27,6 +27,7 @@ namespace Daldevel.RemoteDesktopManager.Tests
             }
 
             Environment.SetEnvironmentVariable("GSETTINGS_BACKEND", "memory");
+            Environment.SetEnvironmentVariable("NO_AT_BRIDGE", "1");
         }
 
         public static string OptionFolder => Path.Combine(Root, "home/.local/share/Daldevel/RemoteDesktopManager");
