@@ -1,4 +1,7 @@
 using System.IO;
+using System.Reflection;
+using System.Text;
+using Daldevel.Cryptography;
 using Daldevel.RemoteDesktopManager.Managers;
 using Xunit;
 
@@ -20,6 +23,152 @@ namespace Daldevel.RemoteDesktopManager.Tests
 
             Assert.Equal("fr-CA", OptionManager.Options.CurrentLanguage);
             Assert.Contains("server.example", OptionManager.Options.QuickConnect);
+        }
+
+        [Fact]
+        public void CorruptOptionFileFallsBackToItsBackup()
+        {
+            TestEnvironment.ResetOptionFolder();
+            OptionManager.LoadOptions();
+            OptionManager.Options.CurrentLanguage = "fr-CA";
+            OptionManager.SaveOptions(true);
+            OptionManager.SaveOptions(true);
+            File.WriteAllText(FileManager.CurrentOptionFileName, "<Option><CurrentLang");
+
+            OptionManager.LoadOptions();
+
+            Assert.Equal("fr-CA", OptionManager.Options.CurrentLanguage);
+        }
+
+        [Fact]
+        public void DefaultConfigurationIsAppliedOnAFirstStartAndOnceWhenItAsksToReplace()
+        {
+            TestEnvironment.ResetOptionFolder();
+            try
+            {
+                WriteOptionFile(FileManager.DefaultConfigurationFileName, "<CurrentLanguage>de-DE</CurrentLanguage><CustomInstallerUseNewConfiguration>true</CustomInstallerUseNewConfiguration>");
+                OptionManager.LoadOptions();
+                Assert.Equal("de-DE", OptionManager.Options.CurrentLanguage);
+                Assert.True(File.Exists(FileManager.CurrentOptionFileName));
+
+                OptionManager.Options.CurrentLanguage = "fr-CA";
+                OptionManager.SaveOptions(true);
+                OptionManager.LoadOptions();
+                Assert.Equal("fr-CA", OptionManager.Options.CurrentLanguage);
+
+                WriteOptionFile(FileManager.DefaultConfigurationFileName, "<CurrentLanguage>es-ES</CurrentLanguage><CustomInstallerUseNewConfiguration>true</CustomInstallerUseNewConfiguration>");
+                OptionManager.LoadOptions();
+                Assert.Equal("es-ES", OptionManager.Options.CurrentLanguage);
+            }
+            finally
+            {
+                File.Delete(FileManager.DefaultConfigurationFileName);
+            }
+        }
+
+        [Theory]
+        [InlineData(false, "es-ES")]
+        [InlineData(true, "fr-CA")]
+        public void FreeEditionOptionsAreCopiedOnlyWhenTheRegularOnesAreMissing(bool regularExists, string expectedLanguage)
+        {
+            TestEnvironment.ResetOptionFolder();
+            var freeFile = Path.Combine(TestEnvironment.OptionFolder, "RemoteDesktopManagerFree.cfg");
+            WriteOptionFile(freeFile, "<CurrentLanguage>es-ES</CurrentLanguage>");
+            if (regularExists)
+                WriteOptionFile(FileManager.CurrentOptionFileName, "<CurrentLanguage>fr-CA</CurrentLanguage>");
+
+            OptionManager.LoadOptions();
+
+            Assert.Equal(expectedLanguage, OptionManager.Options.CurrentLanguage);
+            Assert.True(File.Exists(freeFile));
+        }
+
+        [Fact]
+        public void SensitiveOptionsAreSavedEncryptedAndLoadBack()
+        {
+            TestEnvironment.ResetOptionFolder();
+            Start();
+            OptionManager.OptionSensitive.AIApiKey = "sk-test-key";
+            OptionManager.SaveAllOptions();
+            OptionManager.SaveAllOptions();
+
+            var text = File.ReadAllText(FileManager.CurrentOptionSensitiveFileName);
+            Assert.DoesNotContain("OptionSensitive", text);
+            Assert.DoesNotContain("sk-test-key", text);
+
+            // The next start reads it back; a damaged file falls back to its backup, and a file the
+            // key does not open gives fresh sensitive options.
+            Start();
+            Assert.Equal("sk-test-key", OptionManager.OptionSensitive.AIApiKey);
+
+            File.WriteAllBytes(FileManager.CurrentOptionSensitiveFileName, new byte[64]);
+            Start();
+            Assert.Equal("sk-test-key", OptionManager.OptionSensitive.AIApiKey);
+
+            LocalEncryptionManager.Key = Managed.GenerateKey(32);
+            OptionManager.LoadSensitiveOptions();
+            Assert.Null(OptionManager.OptionSensitive.AIApiKey);
+            Assert.True(OptionManager.OptionSensitive.IsLoaded);
+            Assert.Single(OptionManager.OptionSensitive.DataSources);
+        }
+
+        [Theory]
+        [InlineData("<UIScaleFactor>1.5</UIScaleFactor>", 1.5)]
+        [InlineData("<UIScaleFactor>1.5</UIScaleFactor><UIGtkScaleFactor>2</UIGtkScaleFactor>", 1.5)]
+        [InlineData("<UIScaleFactor>1.5</UIScaleFactor><UIGtkScaleFactor>2</UIGtkScaleFactor><OverrideGtkScaling>true</OverrideGtkScaling>", 2.0)]
+        [InlineData("<CurrentLanguage>fr-CA</CurrentLanguage>", 0.0)]
+        public void GtkScaleFactorFollowsTheOverride(string elements, double expected)
+        {
+            TestEnvironment.ResetOptionFolder();
+            WriteOptionFile(FileManager.CurrentOptionFileName, elements);
+
+            Assert.Equal(expected, OptionManager.EffectiveGtkScaleFactor);
+        }
+
+        [Fact]
+        public void InstallationIdIsKeptAcrossStartsAndRenewedWhenItsHashDoesNotMatch()
+        {
+            TestEnvironment.ResetOptionFolder();
+            OptionManager.LoadOptions();
+            var id = InstallationIdOfANewStart();
+
+            OptionManager.LoadOptions();
+            Assert.Equal(id, InstallationIdOfANewStart());
+
+            OptionManager.OptionExtension.InstallationIDHash = "copied from another machine";
+            OptionManager.SaveOptionExtension();
+            OptionManager.LoadOptions();
+            var renewed = InstallationIdOfANewStart();
+            Assert.NotEqual(id, renewed);
+
+            OptionManager.LoadOptions();
+            Assert.Equal(renewed, InstallationIdOfANewStart());
+        }
+
+        /// <summary>
+        /// What BaseLinuxClient.Initialize runs at start: the options, then the local key, then the
+        /// sensitive options.
+        /// </summary>
+        private static void Start()
+        {
+            OptionManager.LoadOptions();
+            LocalEncryptionManager.Key = OptionManager.OptionEncryption.LocalKeyStored;
+            OptionManager.LoadSensitiveOptions();
+        }
+
+        /// <summary>
+        /// The installation id as a new process reads it: the id kept in memory is forgotten first.
+        /// </summary>
+        private static string InstallationIdOfANewStart()
+        {
+            typeof(ApplicationManager).GetField("applicationInstallUniqueID", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            return ApplicationManager.ApplicationInstallUniqueID;
+        }
+
+        internal static void WriteOptionFile(string fileName, string elements)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(fileName));
+            File.WriteAllText(fileName, "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<Option>" + elements + "</Option>", Encoding.UTF8);
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Security.Cryptography;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {
@@ -9,8 +10,6 @@ namespace Daldevel.RemoteDesktopManager.Managers
     /// </summary>
     public static class RegistrationManager
     {
-        private static bool defaultConfigurationChecked;
-
         public static string Serial { get; set; }
 
         public static Guid LicenseDatasourceID { get; set; }
@@ -25,17 +24,21 @@ namespace Daldevel.RemoteDesktopManager.Managers
         }
 
         /// <summary>
-        /// Applies the installation's default configuration, once: to an installation that has no
-        /// option file yet, or when the default configuration asks to replace the existing one.
+        /// Applies the installation's default configuration: to an installation that has no option
+        /// file yet, or when the default configuration asks to replace the existing one. The
+        /// options keep the hash of the file applied, so the same file is applied once.
         /// </summary>
         public static void CheckDefaultConfigurationFile()
         {
-            if (defaultConfigurationChecked || !File.Exists(FileManager.DefaultConfigurationFileName))
+            if (!File.Exists(FileManager.DefaultConfigurationFileName))
                 return;
 
-            defaultConfigurationChecked = true;
-            if (!File.Exists(FileManager.CurrentOptionFileName) || OptionManager.CheckDefaultFileForUseNewConfigurationValue())
-                OptionManager.LoadDefaultOption(OptionManager.OptionSensitive.DataSources);
+            var hash = Convert.ToHexString(MD5.HashData(File.ReadAllBytes(FileManager.DefaultConfigurationFileName)));
+            if (File.Exists(FileManager.CurrentOptionFileName) && (hash == OptionManager.Options.DefaultMD5Hash || !OptionManager.CheckDefaultFileForUseNewConfigurationValue()))
+                return;
+
+            OptionManager.LoadDefaultOption(OptionManager.OptionSensitive.DataSources);
+            OptionManager.Options.DefaultMD5Hash = hash;
         }
     }
 }

@@ -127,7 +127,6 @@ namespace Daldevel.RemoteDesktopManager.Services
                 }
 
                 var selected = dialog.Run() == (int)ResponseType.Accept ? dialog.Filenames : Array.Empty<string>();
-                dialog.Destroy();
                 return selected;
             });
 
@@ -164,7 +163,6 @@ namespace Daldevel.RemoteDesktopManager.Services
                     Title = ApplicationManager.ApplicationName
                 };
                 dialog.Run();
-                dialog.Destroy();
                 return true;
             });
         }

@@ -1,0 +1,109 @@
+using System;
+using System.Diagnostics;
+using System.Linq;
+using System.Threading;
+using Daldevel.RemoteDesktopManager.Managers;
+using Xunit;
+
+namespace Daldevel.RemoteDesktopManager.Tests
+{
+    public class UnlockTests
+    {
+        private const string Title = "Remote Desktop Manager";
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void OnlyTheRightPasswordUnlocksAndOpensTheTwoFactorValues(bool applicationPasswordEncrypt)
+        {
+            Services.ServiceInitializer.Initialize();
+            SaveOptionsWithPassword("secret", applicationPasswordEncrypt);
+
+            OptionManager.LoadOptions();
+            Assert.True(Kernel.LockService.EnsureApplicationUnlocked("secret", false));
+            OptionManager.Options.TwoFactorDuo = "duo-key";
+            OptionManager.SaveOptions(true);
+
+            OptionManager.LoadOptions();
+            Assert.True(Kernel.LockService.IsLocked);
+            Assert.Equal(applicationPasswordEncrypt ? string.Empty : "duo-key", OptionManager.Options.TwoFactorDuo);
+            Assert.False(Kernel.LockService.EnsureApplicationUnlocked("wrong", false));
+            Assert.True(Kernel.LockService.IsLocked);
+
+            Assert.True(Kernel.LockService.EnsureApplicationUnlocked("secret", false));
+            Assert.False(Kernel.LockService.IsLocked);
+            Assert.Equal("duo-key", OptionManager.Options.TwoFactorDuo);
+        }
+
+        /// <summary>
+        /// The program asks again after a wrong password, then opens the main window for the right
+        /// one, or ends by itself when the prompt is cancelled.
+        /// </summary>
+        [Theory]
+        [InlineData("secret")]
+        [InlineData(null)]
+        public void WrongPasswordShowsTheMessageAndAsksAgain(string secondAnswer)
+        {
+            SaveOptionsWithPassword("secret", false);
+            using var app = AppProcess.Start();
+
+            Answer(WaitForWindow(IsPrompt), "wrong", "Return");
+            Answer(WaitForWindow(type => type.Contains("_NET_WM_WINDOW_TYPE_DIALOG")), null, "Return");
+            var prompt = WaitForWindow(IsPrompt);
+
+            if (secondAnswer == null)
+            {
+                Answer(prompt, null, "Escape");
+                Assert.True(app.WaitForExit(TimeSpan.FromSeconds(20)));
+                Assert.Equal(0, app.ExitCode);
+                return;
+            }
+
+            Answer(prompt, secondAnswer, "Return");
+            AppProcess.CloseWindow(WaitForWindow(type => type.Contains("_NET_WM_WINDOW_TYPE_NORMAL")));
+            Assert.True(app.WaitForExit(TimeSpan.FromSeconds(20)));
+        }
+
+        private static void SaveOptionsWithPassword(string password, bool applicationPasswordEncrypt)
+        {
+            TestEnvironment.ResetOptionFolder();
+            OptionManager.LoadOptions();
+            OptionManager.Options.ApplicationPasswordEncrypt = applicationPasswordEncrypt;
+            OptionManager.Options.ApplicationPassword = password;
+            OptionManager.SaveOptions(true);
+        }
+
+        /// <summary>
+        /// The Avalonia prompt is the program's window without a window type; GTK's dialog and main
+        /// window have one.
+        /// </summary>
+        private static bool IsPrompt(string windowType)
+        {
+            return windowType.Contains("not found");
+        }
+
+        private static long WaitForWindow(Func<string, bool> windowTypeMatches)
+        {
+            var stopwatch = Stopwatch.StartNew();
+            while (stopwatch.Elapsed < TimeSpan.FromSeconds(30))
+            {
+                var window = AppProcess.WaitForWindows(Title, TimeSpan.FromSeconds(30))
+                    .FirstOrDefault(w => windowTypeMatches(AppProcess.Run("xprop", "-id", w.ToString(), "_NET_WM_WINDOW_TYPE")));
+                if (window != 0)
+                    return window;
+
+                Thread.Sleep(250);
+            }
+
+            throw new TimeoutException("The expected window did not show.");
+        }
+
+        private static void Answer(long window, string text, string key)
+        {
+            AppProcess.Run("xdotool", "windowfocus", "--sync", window.ToString());
+            if (text != null)
+                AppProcess.Run("xdotool", "type", "--delay", "20", text);
+            AppProcess.Run("xdotool", "key", key);
+        }
+    }
+}
