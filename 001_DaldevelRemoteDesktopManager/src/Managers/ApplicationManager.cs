@@ -478,7 +478,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                         KnownCertificatesMemory[hostname] = cert.Thumbprint;
                         return true;
                     case DialogResult.Yes:
-                        OptionManager.Options.ApplicationKnownCertificates.Add(cert.Thumbprint);
+                        OptionManager.OptionSensitive.ApplicationKnownCertificates.Add(cert.Thumbprint);
                         OptionManager.SaveOptionsSensitive();
                         return true;
                     case DialogResult.Cancel:

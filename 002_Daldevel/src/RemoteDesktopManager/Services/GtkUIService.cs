@@ -178,7 +178,7 @@ namespace Daldevel.RemoteDesktopManager.Services
             return ThreadManager.InvokeAndReturn(() =>
             {
                 var details = $"Subject: {certificate.Subject}\nIssuer: {certificate.Issuer}\nExpires: {certificate.GetExpirationDateString()}\nThumbprint: {certificate.Thumbprint}\n\nErrors: {errors}";
-                using var dialog = new MessageDialog(MainWindow, DialogFlags.Modal, MessageType.Warning, ButtonsType.None, false, "{0}", "The server's certificate is not trusted.")
+                var dialog = new MessageDialog(MainWindow, DialogFlags.Modal, MessageType.Warning, ButtonsType.None, false, "{0}", "The server's certificate is not trusted.")
                 {
                     Title = ApplicationManager.ApplicationName,
                     SecondaryText = details
