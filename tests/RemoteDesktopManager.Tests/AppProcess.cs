@@ -118,6 +118,65 @@ namespace Daldevel.RemoteDesktopManager.Tests
             }
         }
 
+        /// <summary>
+        /// The mean and the highest brightness (0 to 1) of the window's pixels, read from the X
+        /// server.
+        /// </summary>
+        public static (double Mean, double Max) GetBrightness(long window)
+        {
+            var geometry = Run("xdotool", "getwindowgeometry", "--shell", window.ToString()).Split('\n');
+            int Value(string name) => int.Parse(geometry.First(line => line.StartsWith(name + "=", StringComparison.Ordinal))[(name.Length + 1)..]);
+            int width = Value("WIDTH"), height = Value("HEIGHT");
+
+            var display = XOpenDisplay(null);
+            XSetErrorHandler(IgnoreError);
+            try
+            {
+                var image = XGetImage(display, (IntPtr)window, 0, 0, (uint)width, (uint)height, ulong.MaxValue, ZPixmap);
+                if (image == IntPtr.Zero)
+                    return (0, 0);
+
+                double sum = 0, max = 0;
+                for (var y = 0; y < height; y++)
+                {
+                    for (var x = 0; x < width; x++)
+                    {
+                        var pixel = XGetPixel(image, x, y);
+                        var brightness = ((pixel >> 16 & 0xFF) + (pixel >> 8 & 0xFF) + (pixel & 0xFF)) / 765.0;
+                        sum += brightness;
+                        max = Math.Max(max, brightness);
+                    }
+                }
+
+                XDestroyImage(image);
+                return (sum / (width * height), max);
+            }
+            finally
+            {
+                XCloseDisplay(display);
+            }
+        }
+
+        private const int ZPixmap = 2;
+
+        // A window that goes away while it is read must not end the test run (Xlib's own handler
+        // exits the process).
+        private static readonly XErrorHandler IgnoreError = (_, _) => 0;
+
+        private delegate int XErrorHandler(IntPtr display, IntPtr errorEvent);
+
+        [DllImport("libX11.so.6")]
+        private static extern IntPtr XSetErrorHandler(XErrorHandler handler);
+
+        [DllImport("libX11.so.6")]
+        private static extern IntPtr XGetImage(IntPtr display, IntPtr drawable, int x, int y, uint width, uint height, ulong planeMask, int format);
+
+        [DllImport("libX11.so.6")]
+        private static extern ulong XGetPixel(IntPtr image, int x, int y);
+
+        [DllImport("libX11.so.6")]
+        private static extern int XDestroyImage(IntPtr image);
+
         private const int ClientMessage = 33;
 
         [StructLayout(LayoutKind.Sequential)]

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -23,12 +24,25 @@ namespace Daldevel.RemoteDesktopManager.Tests
             {
                 var path = Path.Combine(Root, folder);
                 Directory.CreateDirectory(path);
-                Environment.SetEnvironmentVariable(name, path);
+                SetVariable(name, path);
             }
 
-            Environment.SetEnvironmentVariable("GSETTINGS_BACKEND", "memory");
-            Environment.SetEnvironmentVariable("NO_AT_BRIDGE", "1");
+            SetVariable("GSETTINGS_BACKEND", "memory");
+            SetVariable("NO_AT_BRIDGE", "1");
         }
+
+        /// <summary>
+        /// Sets the variable for .NET and, through the C library, for the native code (GTK, GIO)
+        /// that runs in this process, which does not see .NET's own copy.
+        /// </summary>
+        private static void SetVariable(string name, string value)
+        {
+            Environment.SetEnvironmentVariable(name, value);
+            setenv(name, value, 1);
+        }
+
+        [DllImport("libc")]
+        private static extern int setenv(string name, string value, int overwrite);
 
         public static string OptionFolder => Path.Combine(Root, "home/.local/share/Daldevel/RemoteDesktopManager");
 
