@@ -324,11 +324,11 @@ namespace Daldevel.RemoteDesktopManager.Managers
       savedSubData.Restore(conn);
 
       //Restore user name domain and password unresolved.
-      conn.Tools.UserName = connection.Tools.UserName;
-      // The rebuilt tool takes the parent's stored credentials rather than any resolved values, so
+      conn.Tools.UserName = sessionTool.Tools.UserName;
+      // The rebuilt tool takes back its own stored credentials rather than any resolved values, so
       // secrets are not kept expanded in the returned object.
-      conn.Tools.Domain = connection.Tools.Domain;
-      conn.Tools.Password = connection.Tools.Password;
+      conn.Tools.Domain = sessionTool.Tools.Domain;
+      conn.Tools.Password = sessionTool.Tools.Password;
 
       // Legacy-parented tools keep the source ID because deserialization produced a new object.
       if (sessionTool.TempConnectionData.ParentLegacy != null)
