@@ -159,24 +159,7 @@ internal sealed class ClientSession
                 Log($"bound {bound} v{version} as object {id}");
                 break;
             }
-            case ("ext_idle_notifier_v1", 0): // destroy
-            case ("ext_idle_notification_v1", 0): // destroy
-            {
-                if (args.Remaining > 0)
-                {
-                    Log($"{iface}.destroy (opcode 0) on object {objectId} carried {args.Remaining} unexpected argument bytes");
-                }
-                if (notifications.Remove(objectId, out var notification))
-                {
-                    notification.Timer.Dispose();
-                }
-                objects.Remove(objectId);
-                Send(DISPLAY_ID, 1, w => w.PutUInt(objectId)); // wl_display.delete_id
-                Log($"destroyed {iface} {objectId}");
-                break;
-            }
             case ("ext_idle_notifier_v1", 1): // get_idle_notification(id: new_id, timeout: uint, seat: object)
-            case ("ext_idle_notifier_v1", 2): // get_input_idle_notification (version 2), same arguments
             {
                 var id = args.ReadUInt();
                 var timeoutMs = args.ReadUInt();
@@ -309,8 +292,6 @@ internal sealed class ClientSession
         {
             this.buffer = buffer;
         }
-
-        public int Remaining => buffer.Length - position;
 
         public uint ReadUInt()
         {
