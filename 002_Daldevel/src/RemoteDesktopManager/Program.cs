@@ -39,7 +39,7 @@ namespace Daldevel.RemoteDesktopManager
             
             GLib.Application app = new Daldevel.RemoteDesktopManager.App("com.daldevel.remotedesktopmanager", flags);
             app.Register(GLib.Cancellable.Current);
-            app.Run("RemoteDesktopManager", args);
+            Environment.ExitCode = app.Run("RemoteDesktopManager", args);
          }
 
         private static void OnSystemXftDpiChanged(object o, GLib.NotifyArgs args)
