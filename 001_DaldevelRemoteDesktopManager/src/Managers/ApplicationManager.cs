@@ -356,7 +356,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 LockManager.DisconnectDataSource(engine, AutoDisconnectState.ApplicationClose);
             }
 
-            Daldevel.RemoteDesktopManager.Services.Application.Shutdown();
+            if (doExit)
+                Daldevel.RemoteDesktopManager.Services.Application.Shutdown();
 
             return true;
         }
