@@ -88,7 +88,6 @@ namespace Daldevel.RemoteDesktopManager.Services
                 }
 
                 var response = dialog.Run();
-                dialog.Destroy();
                 return response >= 0 && response < buttons.Length ? response : -1;
             });
         }
@@ -164,7 +163,6 @@ namespace Daldevel.RemoteDesktopManager.Services
                     Title = ApplicationManager.ApplicationName
                 };
                 dialog.Run();
-                dialog.Destroy();
                 return true;
             });
         }
