@@ -52,14 +52,29 @@ namespace Daldevel.RemoteDesktopManager.Tests
         public void Dispose()
         {
             if (!process.HasExited)
+            {
                 process.Kill(true);
+                // Its windows and its name on the session bus go with it.
+                process.WaitForExit();
+            }
+
             process.Dispose();
         }
 
         /// <summary>
-        /// The visible windows whose title contains the text, waiting up to the timeout for one.
+        /// The program that shows the window, for one that the test did not start itself (the
+        /// restart code did).
         /// </summary>
-        public static long[] WaitForWindows(string title, TimeSpan timeout)
+        public static AppProcess FromWindow(long window)
+        {
+            return new AppProcess(Process.GetProcessById(int.Parse(Run("xdotool", "getwindowpid", window.ToString()))));
+        }
+
+        /// <summary>
+        /// The visible windows whose title contains the text, waiting up to the timeout for one
+        /// (or for exactly count of them).
+        /// </summary>
+        public static long[] WaitForWindows(string title, TimeSpan timeout, int count = 0)
         {
             var stopwatch = Stopwatch.StartNew();
             do
@@ -68,7 +83,7 @@ namespace Daldevel.RemoteDesktopManager.Tests
                     .Split('\n', StringSplitOptions.RemoveEmptyEntries)
                     .Select(long.Parse)
                     .ToArray();
-                if (windows.Length > 0)
+                if (count == 0 ? windows.Length > 0 : windows.Length == count)
                     return windows;
 
                 Thread.Sleep(250);
@@ -118,6 +133,27 @@ namespace Daldevel.RemoteDesktopManager.Tests
             }
         }
 
+        /// <summary>
+        /// Whether the window has the property, for example _NET_WM_ICON.
+        /// </summary>
+        public static bool HasProperty(long window, string name)
+        {
+            // A window that is gone meanwhile has none; Xlib's own handler would end the process.
+            XSetErrorHandler(IgnoreErrors);
+            var display = XOpenDisplay(null);
+            try
+            {
+                XGetWindowProperty(display, (IntPtr)window, XInternAtom(display, name, false), IntPtr.Zero, IntPtr.Zero, false, IntPtr.Zero, out var type, out _, out _, out _, out var data);
+                if (data != IntPtr.Zero)
+                    XFree(data);
+                return type != IntPtr.Zero;
+            }
+            finally
+            {
+                XCloseDisplay(display);
+            }
+        }
+
         private const int ClientMessage = 33;
 
         [StructLayout(LayoutKind.Sequential)]
@@ -153,5 +189,18 @@ namespace Daldevel.RemoteDesktopManager.Tests
 
         [DllImport("libX11.so.6")]
         private static extern int XFlush(IntPtr display);
+
+        [DllImport("libX11.so.6")]
+        private static extern int XGetWindowProperty(IntPtr display, IntPtr window, IntPtr property, IntPtr offset, IntPtr length, bool delete, IntPtr type, out IntPtr actualType, out int actualFormat, out IntPtr items, out IntPtr bytesAfter, out IntPtr data);
+
+        [DllImport("libX11.so.6")]
+        private static extern int XFree(IntPtr data);
+
+        private delegate int XErrorHandler(IntPtr display, IntPtr error);
+
+        private static readonly XErrorHandler IgnoreErrors = (_, _) => 0;
+
+        [DllImport("libX11.so.6")]
+        private static extern IntPtr XSetErrorHandler(XErrorHandler handler);
     }
 }
