@@ -88,7 +88,6 @@ namespace Daldevel.RemoteDesktopManager.Services
                 }
 
                 var response = dialog.Run();
-                dialog.Destroy();
                 return response >= 0 && response < buttons.Length ? response : -1;
             });
         }
