@@ -38,8 +38,6 @@ namespace Daldevel.RemoteDesktopManager.Tests
             OptionManager.LoadOptions();
             OptionManager.Options.AllowMultiInstance = true;
             OptionManager.SaveOptions(true);
-            // The options stay loaded here: the next test must not save this one.
-            OptionManager.Options.AllowMultiInstance = false;
 
             using var first = AppProcess.Start();
             Assert.Single(AppProcess.WaitForWindows(Title, TimeSpan.FromSeconds(30)));

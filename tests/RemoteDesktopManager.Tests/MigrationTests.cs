@@ -133,14 +133,12 @@ namespace Daldevel.RemoteDesktopManager.Tests
         }
 
         /// <summary>
-        /// An installation with its option file, and no backup folder of an earlier migration. The
-        /// options loaded without a file are those of the earlier test, so the refusal is undone.
+        /// An installation with its option file, and no backup folder of an earlier migration.
         /// </summary>
         private static void NewInstallation()
         {
             TestEnvironment.ResetOptionFolder();
             OptionManager.LoadOptions();
-            OptionManager.Options.EditionMigrationDisabled = false;
             OptionManager.SaveOptions(true);
             foreach (var backup in Directory.GetDirectories(Path.GetDirectoryName(TestEnvironment.OptionFolder), "RemoteDesktopManager.bak*"))
             {

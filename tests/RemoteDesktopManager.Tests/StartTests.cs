@@ -41,8 +41,6 @@ namespace Daldevel.RemoteDesktopManager.Tests
             OptionManager.LoadOptions();
             Assert.True(OptionManager.Options.ClearQuickConnectOnExit);
             Assert.Empty(OptionManager.Options.QuickConnect);
-            // The options stay loaded here: the next test must not save this one.
-            OptionManager.Options.ClearQuickConnectOnExit = false;
         }
     }
 }

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using Xunit;
@@ -47,12 +49,19 @@ namespace Daldevel.RemoteDesktopManager.Tests
         public static string OptionFolder => Path.Combine(Root, "home/.local/share/Daldevel/RemoteDesktopManager");
 
         /// <summary>
-        /// Removes the option folder, for a test that starts from a new installation.
+        /// Removes the option folder, and forgets the options an earlier test loaded in this
+        /// process (loading without a file keeps them), for a test that starts from a new
+        /// installation.
         /// </summary>
         public static void ResetOptionFolder()
         {
             if (Directory.Exists(OptionFolder))
                 Directory.Delete(OptionFolder, true);
+
+            foreach (var field in typeof(Managers.OptionManager).GetFields(BindingFlags.NonPublic | BindingFlags.Static).Where(f => f.Name.EndsWith("Internal", StringComparison.Ordinal)))
+            {
+                field.SetValue(null, null);
+            }
         }
     }
 }

@@ -48,7 +48,7 @@ namespace Daldevel.RemoteDesktopManager.Tests
             using var app = AppProcess.Start();
 
             Answer(WaitForWindow(IsPrompt), "wrong", "Return");
-            Answer(WaitForWindow(type => type.Contains("_NET_WM_WINDOW_TYPE_DIALOG")), null, "Return");
+            Answer(WaitForWindow(properties => properties.Contains("_NET_WM_WINDOW_TYPE_DIALOG")), null, "Return");
             var prompt = WaitForWindow(IsPrompt);
 
             if (secondAnswer == null)
@@ -60,7 +60,7 @@ namespace Daldevel.RemoteDesktopManager.Tests
             }
 
             Answer(prompt, secondAnswer, "Return");
-            AppProcess.CloseWindow(WaitForWindow(type => type.Contains("_NET_WM_WINDOW_TYPE_NORMAL")));
+            AppProcess.CloseWindow(WaitForWindow(properties => properties.Contains("_NET_WM_WINDOW_TYPE_NORMAL") && !IsPrompt(properties)));
             Assert.True(app.WaitForExit(TimeSpan.FromSeconds(20)));
         }
 
@@ -74,21 +74,21 @@ namespace Daldevel.RemoteDesktopManager.Tests
         }
 
         /// <summary>
-        /// The Avalonia prompt is the program's window without a window type; GTK's dialog and main
-        /// window have one.
+        /// The Avalonia prompt is the program's window that GTK did not make: GTK gives each of its
+        /// windows a client leader.
         /// </summary>
-        private static bool IsPrompt(string windowType)
+        private static bool IsPrompt(string properties)
         {
-            return windowType.Contains("not found");
+            return !properties.Contains("WM_CLIENT_LEADER(WINDOW)");
         }
 
-        private static long WaitForWindow(Func<string, bool> windowTypeMatches)
+        private static long WaitForWindow(Func<string, bool> propertiesMatch)
         {
             var stopwatch = Stopwatch.StartNew();
             while (stopwatch.Elapsed < TimeSpan.FromSeconds(30))
             {
                 var window = AppProcess.WaitForWindows(Title, TimeSpan.FromSeconds(30))
-                    .FirstOrDefault(w => windowTypeMatches(AppProcess.Run("xprop", "-id", w.ToString(), "_NET_WM_WINDOW_TYPE")));
+                    .FirstOrDefault(w => propertiesMatch(AppProcess.Run("xprop", "-id", w.ToString(), "_NET_WM_WINDOW_TYPE", "WM_CLIENT_LEADER")));
                 if (window != 0)
                     return window;
 

@@ -53,7 +53,12 @@ namespace Daldevel.RemoteDesktopManager.Tests
 
             field.Destroy();
             other.Destroy();
+            Gdk.Display.Default.Flush();
             windowManager.Kill();
+            windowManager.WaitForExit();
+            // The killed window manager leaves its mark on the root window; programs started later
+            // must not take it for a running one.
+            AppProcess.Run("xprop", "-root", "-remove", "_NET_SUPPORTING_WM_CHECK");
             automation.GetAwaiter().GetResult();
             Assert.Equal("Hello, World!", activated);
         }

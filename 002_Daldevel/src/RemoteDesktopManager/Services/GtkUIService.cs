@@ -175,7 +175,7 @@ namespace Daldevel.RemoteDesktopManager.Services
             return ThreadManager.InvokeAndReturn(() =>
             {
                 var details = $"Subject: {certificate.Subject}\nIssuer: {certificate.Issuer}\nExpires: {certificate.GetExpirationDateString()}\nThumbprint: {certificate.Thumbprint}\n\nErrors: {errors}";
-                var dialog = new MessageDialog(MainWindow, DialogFlags.Modal, MessageType.Warning, ButtonsType.None, false, "{0}", "The server's certificate is not trusted.")
+                using var dialog = new MessageDialog(MainWindow, DialogFlags.Modal, MessageType.Warning, ButtonsType.None, false, "{0}", "The server's certificate is not trusted.")
                 {
                     Title = ApplicationManager.ApplicationName,
                     SecondaryText = details
@@ -185,7 +185,6 @@ namespace Daldevel.RemoteDesktopManager.Services
                 dialog.AddButton("Refuse", (int)DialogResult.No);
                 dialog.AddButton("Cancel", (int)DialogResult.Cancel);
                 var response = dialog.Run();
-                dialog.Destroy();
                 return Enum.IsDefined(typeof(DialogResult), response) && response > 0 ? (DialogResult)response : DialogResult.Cancel;
             });
         }
