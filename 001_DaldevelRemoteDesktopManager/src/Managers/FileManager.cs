@@ -32,9 +32,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// </summary>
         public static OptionSourceEnum OptionSource => OptionSourceEnum.LocalApplicationSettings;
 
-        public static string CurrentOptionDirectory => OptionSource == OptionSourceEnum.LocalApplicationSettings
-            ? ApplicationHomeDirectory
-            : Path.GetDirectoryName(LocalRoamingOptionFileNameRaw);
+        public static string CurrentOptionDirectory => ApplicationHomeDirectory;
 
         public static string CurrentOptionFileName => OptionFileName(string.Empty);
 

@@ -10,8 +10,6 @@ namespace Daldevel.RemoteDesktopManager.Managers
     /// </summary>
     public static class LockManager
     {
-        private const uint ApplicationPasswordKdfIterations = 10000;
-
         public static bool ProtectWithFingerprint { get; set; }
 
         /// <summary>
@@ -37,7 +35,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
             try
             {
-                if (Managed.DecryptWithPasswordAsUtf8String(options.SafeApplicationPassword, password, ApplicationPasswordKdfIterations, null) != options.Key())
+                if (Managed.DecryptWithPasswordAsUtf8String(options.SafeApplicationPassword, password, BaseOption.ApplicationPasswordKdfIterations, null) != options.Key())
                     return false;
             }
             catch (DaldevelCryptoException ex)
@@ -47,9 +45,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 return false;
             }
 
-            var safeApplicationPassword = options.SafeApplicationPassword;
             options.ApplicationPassword = password;
-            options.SafeApplicationPassword = safeApplicationPassword;
             UnsafeAdvancedEncryptionManager.Masterkey = Encoding.UTF8.GetBytes(password);
 
             options.EncryptedTwoFactorDuo = options.EncryptedTwoFactorDuoPlain;

@@ -21,7 +21,7 @@ namespace Daldevel.RemoteDesktopManager.Business
         /// </summary>
         private const string OptionKey = "Daldevel.RemoteDesktopManager.Business.Option";
 
-        private const uint ApplicationPasswordKdfIterations = 10000;
+        public const uint ApplicationPasswordKdfIterations = 10000;
 
         private string applicationPassword;
 
