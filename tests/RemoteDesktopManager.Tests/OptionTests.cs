@@ -1,7 +1,12 @@
+using System;
+using System.ComponentModel;
+using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Text;
 using Daldevel.Cryptography;
+using Daldevel.RemoteDesktopManager.Business.Options;
 using Daldevel.RemoteDesktopManager.Managers;
 using Xunit;
 
@@ -112,6 +117,30 @@ namespace Daldevel.RemoteDesktopManager.Tests
             Assert.Single(OptionManager.OptionSensitive.DataSources);
         }
 
+        /// <summary>
+        /// XmlSerializer leaves out a value equal to [DefaultValue], so the reload keeps what the
+        /// constructor set: each attribute's value comes back only when the two agree.
+        /// </summary>
+        [Fact]
+        public void ValuesEqualToTheirDefaultValueSurviveASaveAndReload()
+        {
+            TestEnvironment.ResetOptionFolder();
+            OptionManager.LoadOptions();
+            var computed = new[] { "StartMinimized", "EncryptedTwoFactorDuo", "EncryptedTwoFactorGoogleAuthenticator", "EncryptedTwoFactorYubiKey" };
+            var properties = typeof(Option).GetProperties()
+                .Where(p => p.CanRead && p.CanWrite && !computed.Contains(p.Name) && p.GetCustomAttribute<DefaultValueAttribute>() != null)
+                .Select(p => (Property: p, Value: AttributeValue(p)))
+                .ToList();
+            foreach (var (property, value) in properties)
+                property.SetValue(OptionManager.Options, value);
+
+            OptionManager.SaveOptions(true);
+            OptionManager.LoadOptions();
+
+            var lost = properties.Where(p => !Equals(p.Value ?? string.Empty, p.Property.GetValue(OptionManager.Options) ?? string.Empty)).Select(p => p.Property.Name);
+            Assert.Empty(lost);
+        }
+
         [Theory]
         [InlineData("<UIScaleFactor>1.5</UIScaleFactor>", 1.5)]
         [InlineData("<UIScaleFactor>1.5</UIScaleFactor><UIGtkScaleFactor>2</UIGtkScaleFactor>", 1.5)]
@@ -163,6 +192,16 @@ namespace Daldevel.RemoteDesktopManager.Tests
         {
             typeof(ApplicationManager).GetField("applicationInstallUniqueID", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             return ApplicationManager.ApplicationInstallUniqueID;
+        }
+
+        private static object AttributeValue(PropertyInfo property)
+        {
+            var value = property.GetCustomAttribute<DefaultValueAttribute>().Value;
+            var type = property.PropertyType;
+            if (value == null || type.IsInstanceOfType(value))
+                return value;
+
+            return type.IsEnum ? Enum.ToObject(type, value) : Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
         }
 
         internal static void WriteOptionFile(string fileName, string elements)

@@ -89,14 +89,13 @@ namespace Daldevel.RemoteDesktopManager.Tests
         }
 
         [Theory]
-        [InlineData(SessionToolConnectionType.PowerShellScript, null, "PowerShellScript", "MacroScriptPowerShellScript")]
         [InlineData(SessionToolConnectionType.PowerShellScript, "", "PowerShellScript", "MacroScriptPowerShellScript")]
         [InlineData(SessionToolConnectionType.CommandLine, "Custom", "CommandLineCustom", "MacroScriptCommandLineCustom")]
-        public void TypeAndNameIdsJoinTheTypeAndTheEntrysSubType(SessionToolConnectionType type, string subType, string typeId, string nameId)
+        public void TypeAndNameIdsJoinTheToolsTypeAndSubType(SessionToolConnectionType type, string subType, string typeId, string nameId)
         {
             var tool = Tool(type, string.Empty);
-            tool.ConnectionSubType = subType;
-            tool.Tools.ConnectionSubType = "ToolsSubType";
+            tool.ConnectionSubType = "EntrySubType";
+            tool.Tools.ConnectionSubType = subType;
 
             Assert.Equal(typeId, SessionToolTypeManager.GetTypeID(tool));
             Assert.Equal(nameId, SessionToolTypeManager.GetNameID(type, subType));

@@ -35,8 +35,8 @@ namespace Daldevel.RemoteDesktopManager.Tests
                 var others = AppProcess.WaitForWindows("WindowManager test other", TimeSpan.FromSeconds(20));
                 Assert.True(SpinWait.SpinUntil(() => AppProcess.Run("xdotool", "getactivewindow").Trim() == others.Single().ToString(), TimeSpan.FromSeconds(20)));
 
-                var windows = WindowManager.FindWindowsByTitle("WindowManager test field").Where(id => id != 0).ToArray();
-                WindowManager.FocusWindow(windows.Single());
+                Assert.Empty(WindowManager.FindWindowsByTitle("WindowManager test nothing"));
+                WindowManager.FocusWindow(WindowManager.FindWindowsByTitle("WindowManager test field").Single());
                 WindowManager.SendText("Hello, World!");
                 WindowManager.SendKey(new[] { VirtualKeyCode.VK_RETURN });
             });

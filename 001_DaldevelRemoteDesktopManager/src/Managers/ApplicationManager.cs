@@ -586,10 +586,9 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 foreach (X509ChainStatus s in chain.ChainStatus)
                 {
                     if (!onlyCRLOfflineErrors) break;
-                    // The comparison is against the combined flag value, so only a status carrying
-                    // exactly both revocation-unknown and offline-revocation counts as ignorable;
-                    // any other status, alone or combined, stops the loop.
-                    if (s.Status != (X509ChainStatusFlags.RevocationStatusUnknown | X509ChainStatusFlags.OfflineRevocation))
+                    // Each status holds one flag: only revocation-unknown and offline-revocation
+                    // count as ignorable; any other status stops the loop.
+                    if (s.Status != X509ChainStatusFlags.RevocationStatusUnknown && s.Status != X509ChainStatusFlags.OfflineRevocation)
                     {
                         onlyCRLOfflineErrors = false;
                     }

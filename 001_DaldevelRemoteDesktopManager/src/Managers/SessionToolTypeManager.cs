@@ -188,9 +188,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         return null;
       }
 
-      // This overload reads the sub type from the connection itself, not from connection.Tools as
-      // the other lookups do.
-      return GetTypeID(connection.Tools.ConnectionType, connection.ConnectionSubType);
+      return GetTypeID(connection.Tools.ConnectionType, connection.Tools.ConnectionSubType);
     }
 
     /// <summary>

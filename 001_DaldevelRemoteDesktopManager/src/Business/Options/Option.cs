@@ -279,6 +279,7 @@ namespace Daldevel.RemoteDesktopManager.Business.Options
 
             DefaultVNCSelectDisplayMode = VNCSelectDisplayMode.ExeThenActiveX;
             UseDirectXRenderingInVNC = true;
+            UseOpenGLRenderingInVNC = true;
 
             AMTDisplayMode = ConnectionDisplayMode.External;
             AMTWebSecurityType = IntelAMTWebSecurityType.FullSecurity;
@@ -412,8 +413,11 @@ namespace Daldevel.RemoteDesktopManager.Business.Options
             // assignments in this constructor do not touch colours, so moving this call up or down
             // only affects RDPApplicationIntegrationMode.
             Initialize();
+            SSHTerminalColorSelectionBackground = COLOR_DEFAULT_FOREGROUND;
+            SSHTerminalColorSelectionForeground = COLOR_DEFAULT_BACKGROUND;
 
             LoginAttemptDateFilter = DateFilter.Today;
+            LoginAttemptDateUsed = true;
 
             // Terminal, Inventory and CopyOptionParameters are created here so that readers never
             // find null on a fresh instance. A loaded file replaces them only if it contains the
@@ -427,6 +431,7 @@ namespace Daldevel.RemoteDesktopManager.Business.Options
             VideoRecorderShowCursor = true;
             VideoRecorderOpenFileLocation = true;
             VideoRecorderSource = VideoRecorderSource.WholeScreen;
+            VideoRecorderMonitor = DisplayMonitor.FullScreen;
 
             ContextMenuIncludeFavorite = true;
             ContextMenuIncludePlayList = true;
@@ -454,6 +459,11 @@ namespace Daldevel.RemoteDesktopManager.Business.Options
             NewTwoFactorUpgrade = false;
 
             DisableUserGravatar = true;
+
+            BroadcastCopyMessage = true;
+            CheckForServerCertificateRevocation = true;
+            StartupFormState = StartupFormState.Restore;
+            ResolvePMProURLIntoIPAddress = true;
         }
 
         [DefaultValue(false)]
@@ -1382,7 +1392,7 @@ namespace Daldevel.RemoteDesktopManager.Business.Options
         [DefaultValue("")]
         public string LogGlobalUserName { get; set; }
 
-        [DefaultValue(DateFilter.All)]
+        [DefaultValue(DateFilter.Today)]
         public DateFilter LoginAttemptDateFilter { get; set; }
 
         [DefaultValue(true)]
@@ -2222,7 +2232,7 @@ namespace Daldevel.RemoteDesktopManager.Business.Options
         [SafeForExport]
         public string UltraVNCInstallationPath { get; set; }
 
-        [DefaultValue("http://daldevel.net/products.htm")]
+        [DefaultValue("https://daldevel.net/products.htm")]
         public string UpdateRepositoryUri { get; set; }
 
         /// <summary>
