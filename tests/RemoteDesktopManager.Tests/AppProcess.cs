@@ -139,10 +139,7 @@ namespace Daldevel.RemoteDesktopManager.Tests
         /// </summary>
         public static (double Mean, double Max) GetBrightness(long window)
         {
-            var geometry = Run("xdotool", "getwindowgeometry", "--shell", window.ToString()).Split('\n');
-            int Value(string name) => int.Parse(geometry.First(line => line.StartsWith(name + "=", StringComparison.Ordinal))[(name.Length + 1)..]);
-            int width = Value("WIDTH"), height = Value("HEIGHT");
-
+            var (width, height) = GetSize(window);
             var display = XOpenDisplay(null);
             XSetErrorHandler(IgnoreErrors);
             try
@@ -170,6 +167,13 @@ namespace Daldevel.RemoteDesktopManager.Tests
             {
                 XCloseDisplay(display);
             }
+        }
+
+        public static (int Width, int Height) GetSize(long window)
+        {
+            var geometry = Run("xdotool", "getwindowgeometry", "--shell", window.ToString()).Split('\n');
+            int Value(string name) => int.Parse(geometry.First(line => line.StartsWith(name + "=", StringComparison.Ordinal))[(name.Length + 1)..]);
+            return (Value("WIDTH"), Value("HEIGHT"));
         }
 
         /// <summary>

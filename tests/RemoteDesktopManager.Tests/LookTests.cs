@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using Daldevel.RemoteDesktopManager.Managers;
@@ -7,12 +8,40 @@ using Xunit;
 
 namespace Daldevel.RemoteDesktopManager.Tests
 {
-    public class LookTests
+    public class LookTests : IDisposable
     {
+        private static readonly string GtkSettingsFile = Path.Combine(TestEnvironment.Root, "home/.config/gtk-3.0/settings.ini");
+
         [Theory]
-        [InlineData(CommonUITheme.Dark, true)]
-        [InlineData(CommonUITheme.Light, false)]
-        public void UnlockPromptShowsInTheThemeOfTheOptions(CommonUITheme theme, bool dark)
+        [InlineData(CommonUITheme.Dark, false, true)]
+        [InlineData(CommonUITheme.Light, false, false)]
+        [InlineData(CommonUITheme.Mac, true, true)]
+        public void UnlockPromptShowsInTheThemeOfTheOptions(CommonUITheme theme, bool systemPrefersDark, bool dark)
+        {
+            var brightness = ReadTheUnlockPrompt(theme, "gtk-application-prefer-dark-theme=" + (systemPrefersDark ? 1 : 0), AppProcess.GetBrightness);
+
+            Assert.True(brightness.Max >= 0.8);
+            Assert.Equal(dark, brightness.Mean < 0.5);
+        }
+
+        /// <summary>
+        /// The prompt sizes itself to its text, so a larger GTK font makes it taller.
+        /// </summary>
+        [Fact]
+        public void UnlockPromptFollowsGtksFontSize()
+        {
+            var small = ReadTheUnlockPrompt(CommonUITheme.Light, "gtk-font-name=DejaVu Sans 10", AppProcess.GetSize).Height;
+            var large = ReadTheUnlockPrompt(CommonUITheme.Light, "gtk-font-name=DejaVu Sans 20", AppProcess.GetSize).Height;
+
+            Assert.True(large > small, $"{large} > {small}");
+        }
+
+        /// <summary>
+        /// Starts the program with an application password and the GTK setting given, and reads
+        /// its unlock prompt once it is drawn: something bright shows, the light background or
+        /// the text on the dark one.
+        /// </summary>
+        private static T ReadTheUnlockPrompt<T>(CommonUITheme theme, string gtkSetting, Func<long, T> read)
         {
             TestEnvironment.ResetOptionFolder();
             OptionManager.LoadOptions();
@@ -21,19 +50,24 @@ namespace Daldevel.RemoteDesktopManager.Tests
             OptionManager.SaveOptions(true);
             OptionManager.Options.ApplicationPassword = null;
             OptionManager.Options.CommonUITheme = default;
+            Directory.CreateDirectory(Path.GetDirectoryName(GtkSettingsFile));
+            File.WriteAllText(GtkSettingsFile, "[Settings]\n" + gtkSetting + "\n");
 
             using var app = AppProcess.Start();
             var window = AppProcess.WaitForWindows("Remote Desktop Manager", TimeSpan.FromSeconds(30)).Single();
-
-            // Drawn once something bright shows: the light background, or the text on the dark one.
-            var brightness = AppProcess.GetBrightness(window);
-            for (var watch = Stopwatch.StartNew(); brightness.Max < 0.8 && watch.Elapsed < TimeSpan.FromSeconds(20); Thread.Sleep(250))
+            var watch = Stopwatch.StartNew();
+            while (AppProcess.GetBrightness(window).Max < 0.8 && watch.Elapsed < TimeSpan.FromSeconds(20))
             {
-                brightness = AppProcess.GetBrightness(window);
+                Thread.Sleep(250);
             }
 
-            Assert.True(brightness.Max >= 0.8);
-            Assert.Equal(dark, brightness.Mean < 0.5);
+            return read(window);
+        }
+
+        public void Dispose()
+        {
+            if (File.Exists(GtkSettingsFile))
+                File.Delete(GtkSettingsFile);
         }
 
         [Theory]

@@ -3,7 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Avalonia.Controls;
+using Avalonia.Controls.Primitives;
 using Avalonia.Controls.Templates;
+using Avalonia.Markup.Xaml.MarkupExtensions;
+using Avalonia.Styling;
 using Avalonia.Themes.Fluent;
 using Daldevel.RemoteDesktopManager.AvaloniaUI.Interfaces;
 
@@ -18,6 +21,15 @@ namespace Daldevel.AvaloniaUI
         public override void Initialize()
         {
             Styles.Add(new FluentTheme());
+            // The font that AvaloniaProgram reads from GTK, followed when it changes.
+            Styles.Add(new Style(x => x.Is<TemplatedControl>())
+            {
+                Setters =
+                {
+                    new Setter(TemplatedControl.FontFamilyProperty, new DynamicResourceExtension("DefaultFontFamily")),
+                    new Setter(TemplatedControl.FontSizeProperty, new DynamicResourceExtension("DefaultFontSize"))
+                }
+            });
             DataTemplates.Add(new ViewLocator());
         }
     }

@@ -42,12 +42,7 @@ namespace Daldevel.RemoteDesktopManager.Services
             {
                 if (Avalonia.Application.Current != null)
                 {
-                    Avalonia.Application.Current.RequestedThemeVariant = theme switch
-                    {
-                        CommonUITheme.Dark => ThemeVariant.Dark,
-                        CommonUITheme.Light => ThemeVariant.Light,
-                        _ => ThemeVariant.Default
-                    };
+                    Avalonia.Application.Current.RequestedThemeVariant = Theme == Theme.Dark ? ThemeVariant.Dark : ThemeVariant.Light;
                 }
 
                 if (Gtk.Settings.Default != null && theme != CommonUITheme.Mac)
