@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager.Managers;
@@ -53,6 +54,33 @@ namespace Daldevel.RemoteDesktopManager.Tests
             engine.Context.AllowSendKeyPassword = engineAllows;
 
             Assert.Equal(expected, SessionToolTypeManager.Prepare(engine, tool, entry).Tools.Script);
+        }
+
+        /// <summary>
+        /// A stand-in pwsh prints each argument it is given on a line of its own.
+        /// </summary>
+        [Fact]
+        public void RemotePowerShellGetsTheHostAndUserNameAsArgumentsOfTheirOwn()
+        {
+            var folder = Directory.CreateTempSubdirectory("pwsh-").FullName;
+            var pwsh = Path.Combine(folder, "pwsh");
+            File.WriteAllText(pwsh, "#!/bin/sh\nprintf '%s\\n' \"$@\"\n");
+            File.SetUnixFileMode(pwsh, UnixFileMode.UserRead | UnixFileMode.UserExecute);
+            var path = Environment.GetEnvironmentVariable("PATH");
+            Environment.SetEnvironmentVariable("PATH", folder + Path.PathSeparator + path);
+            try
+            {
+                var result = SessionToolTypeManager.Execute(engine, Tool(SessionToolConnectionType.PowerShellScript, "hostname"), new Connection { Host = "web01", UserName = "o'brien" });
+
+                var arguments = result.Output.Split('\n');
+                Assert.Equal(new[] { "web01", "o'brien", string.Empty }, arguments[^3..]);
+                Assert.DoesNotContain("o'brien", arguments[3]);
+                Assert.Contains("{ hostname }", arguments[3]);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PATH", path);
+            }
         }
 
         [Theory]

@@ -181,12 +181,14 @@ namespace Daldevel.RemoteDesktopManager.Business
         public override bool IsQuickScriptSupported => true;
 
         /// <summary>
-        /// Runs the script on the entry's host through PowerShell remoting over SSH.
+        /// Runs the script on the entry's host through PowerShell remoting over SSH; the host and
+        /// the user name reach PowerShell as arguments, not as text of the command.
         /// </summary>
         public override BaseSessionToolRunner CreateRunner() => new BaseSessionToolRunner("pwsh", (tool, connection) => new[]
         {
-            "-NoProfile", "-NonInteractive", "-Command",
-            $"Invoke-Command -HostName '{connection?.Host}' -UserName '{connection?.UserName}' -ScriptBlock {{ {tool.Tools.Script} }}"
+            "-NoProfile", "-NonInteractive", "-CommandWithArgs",
+            $"Invoke-Command -HostName $args[0] -UserName $args[1] -ScriptBlock {{ {tool.Tools.Script} }}",
+            connection?.Host ?? string.Empty, connection?.UserName ?? string.Empty
         });
     }
 

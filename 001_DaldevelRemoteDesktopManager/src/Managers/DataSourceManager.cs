@@ -59,30 +59,15 @@ namespace Daldevel.RemoteDesktopManager.Managers
         }
     }
 
-    /// <summary>
-    /// Registries of the entry and credential types, filled by the modules that the program loads.
-    /// </summary>
     public static class ConnectionTypeManager
     {
-        private static readonly List<IConnectionTypeDescriptor> descriptors = new List<IConnectionTypeDescriptor>();
-
-        public static IConnectionTypeDescriptor[] Descriptors => descriptors.ToArray();
-
-        public static void Register(IConnectionTypeDescriptor descriptor)
-        {
-            descriptors.Add(descriptor);
-        }
+        // No module of this build registers entry types.
+        public static IConnectionTypeDescriptor[] Descriptors => Array.Empty<IConnectionTypeDescriptor>();
     }
 
     public static class CredentialTypeManager
     {
-        private static readonly List<IConnectionTypeDescriptor> descriptors = new List<IConnectionTypeDescriptor>();
-
-        public static IConnectionTypeDescriptor[] Descriptors => descriptors.ToArray();
-
-        public static void Register(IConnectionTypeDescriptor descriptor)
-        {
-            descriptors.Add(descriptor);
-        }
+        // No module of this build registers credential types.
+        public static IConnectionTypeDescriptor[] Descriptors => Array.Empty<IConnectionTypeDescriptor>();
     }
 }

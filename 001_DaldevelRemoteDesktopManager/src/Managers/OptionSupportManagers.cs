@@ -1,5 +1,4 @@
 using System;
-using System.ComponentModel;
 using System.Globalization;
 using System.Linq;
 using Daldevel.RemoteDesktopManager.Business;
@@ -7,22 +6,11 @@ using Daldevel.RemoteDesktopManager.Business.Entities;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {
-    /// <summary>
-    /// The tools of the Tools menu: the built-in ones, then the user's own (Option.CustomToolList).
-    /// </summary>
     public static class ApplicationToolManager
     {
-        private static readonly BindingList<ApplicationToolCustom> tools = new BindingList<ApplicationToolCustom>();
-
-        public static ApplicationToolCustom[] Tools => tools.Concat(OptionManager.Options.CustomToolList).ToArray();
-
-        /// <summary>
-        /// Adds the built-in tools once: a terminal running the local shell.
-        /// </summary>
         public static void AddDefaultApplicationTools()
         {
-            if (tools.Count == 0)
-                tools.Add(new ApplicationToolCustom { Name = "Terminal", Command = OptionManager.Options.LocalTerminalShell });
+            // This build has no Tools menu, so there are no built-in tools to add.
         }
     }
 
