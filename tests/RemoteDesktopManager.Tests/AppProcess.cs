@@ -169,6 +169,19 @@ namespace Daldevel.RemoteDesktopManager.Tests
             }
         }
 
+        /// <summary>
+        /// Waits until the window is drawn: something bright shows, a light background or the
+        /// text on a dark one.
+        /// </summary>
+        public static void WaitUntilDrawn(long window)
+        {
+            var watch = Stopwatch.StartNew();
+            while (GetBrightness(window).Max < 0.8 && watch.Elapsed < TimeSpan.FromSeconds(20))
+            {
+                Thread.Sleep(250);
+            }
+        }
+
         public static (int Width, int Height) GetSize(long window)
         {
             var geometry = Run("xdotool", "getwindowgeometry", "--shell", window.ToString()).Split('\n');

@@ -1,8 +1,6 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using Daldevel.RemoteDesktopManager.Managers;
 using Xunit;
 
@@ -38,8 +36,7 @@ namespace Daldevel.RemoteDesktopManager.Tests
 
         /// <summary>
         /// Starts the program with an application password and the GTK setting given, and reads
-        /// its unlock prompt once it is drawn: something bright shows, the light background or
-        /// the text on the dark one.
+        /// its unlock prompt once it is drawn.
         /// </summary>
         private static T ReadTheUnlockPrompt<T>(CommonUITheme theme, string gtkSetting, Func<long, T> read)
         {
@@ -55,12 +52,7 @@ namespace Daldevel.RemoteDesktopManager.Tests
 
             using var app = AppProcess.Start();
             var window = AppProcess.WaitForWindows("Remote Desktop Manager", TimeSpan.FromSeconds(30)).Single();
-            var watch = Stopwatch.StartNew();
-            while (AppProcess.GetBrightness(window).Max < 0.8 && watch.Elapsed < TimeSpan.FromSeconds(20))
-            {
-                Thread.Sleep(250);
-            }
-
+            AppProcess.WaitUntilDrawn(window);
             return read(window);
         }
 

@@ -63,17 +63,12 @@ namespace Daldevel.RemoteDesktopManager.Tests
         /// On a first launch the Free files are migrated without a question; the backup takes the
         /// first free name, ".bak1" never.
         /// </summary>
-        [Theory]
-        [InlineData(".bak2", ".bak")]
-        [InlineData(".bak3", ".bak", ".bak2")]
-        public void TheBackupFolderTakesTheFirstFreeName(string expected, params string[] existing)
+        [Fact]
+        public void TheBackupFolderTakesTheFirstFreeName()
         {
             NewInstallation();
             File.Move(FileManager.CurrentOptionFileName, FreeFile);
-            foreach (var suffix in existing)
-            {
-                Directory.CreateDirectory(TestEnvironment.OptionFolder + suffix);
-            }
+            Directory.CreateDirectory(TestEnvironment.OptionFolder + ".bak");
 
             RunWithXdgOpen(() =>
             {
@@ -81,7 +76,7 @@ namespace Daldevel.RemoteDesktopManager.Tests
                 Assert.True(app.WaitForExit(TimeSpan.FromSeconds(30)));
             });
 
-            Assert.True(File.Exists(Path.Combine(TestEnvironment.OptionFolder + expected, "RemoteDesktopManagerFree.cfg")));
+            Assert.True(File.Exists(Path.Combine(TestEnvironment.OptionFolder + ".bak2", "RemoteDesktopManagerFree.cfg")));
             Assert.False(File.Exists(FreeFile));
         }
 

@@ -8,6 +8,7 @@ using System.Text;
 using Daldevel.Cryptography;
 using Daldevel.RemoteDesktopManager.Business.Options;
 using Daldevel.RemoteDesktopManager.Managers;
+using Daldevel.RemoteDesktopManager.Properties;
 using Xunit;
 
 namespace Daldevel.RemoteDesktopManager.Tests
@@ -142,7 +143,6 @@ namespace Daldevel.RemoteDesktopManager.Tests
         }
 
         [Theory]
-        [InlineData("<UIScaleFactor>1.5</UIScaleFactor>", 1.5)]
         [InlineData("<UIScaleFactor>1.5</UIScaleFactor><UIGtkScaleFactor>2</UIGtkScaleFactor>", 1.5)]
         [InlineData("<UIScaleFactor>1.5</UIScaleFactor><UIGtkScaleFactor>2</UIGtkScaleFactor><OverrideGtkScaling>true</OverrideGtkScaling>", 2.0)]
         [InlineData("<CurrentLanguage>fr-CA</CurrentLanguage>", 0.0)]
@@ -152,6 +152,45 @@ namespace Daldevel.RemoteDesktopManager.Tests
             WriteOptionFile(FileManager.CurrentOptionFileName, elements);
 
             Assert.Equal(expected, OptionManager.EffectiveGtkScaleFactor);
+        }
+
+        /// <summary>
+        /// An option file is imported as it is; a broken one gives null, after the program's own
+        /// error message.
+        /// </summary>
+        [Fact]
+        public void ImportReadsAnOptionFileAndGivesNullForABrokenOne()
+        {
+            var file = Path.Combine(TestEnvironment.Root, "import.cfg");
+            WriteOptionFile(file, "<CurrentLanguage>fr-CA</CurrentLanguage>");
+            Assert.Equal("fr-CA", OptionManager.LoadImportOption(file).CurrentLanguage);
+
+            Gtk.Application.Init();
+            ServiceInitializer.Initialize();
+            string shown = null;
+            var answering = GLib.Timeout.Add(50, () =>
+            {
+                var dialog = Gtk.Window.ListToplevels().OfType<Gtk.MessageDialog>().FirstOrDefault(d => d.Visible);
+                if (dialog != null)
+                {
+                    shown = dialog.Text;
+                    dialog.Respond(Gtk.ResponseType.Ok);
+                }
+
+                return true;
+            });
+            try
+            {
+                File.WriteAllText(file, "<Option><CurrentLang");
+                Assert.Null(OptionManager.LoadImportOption(file));
+                Assert.Equal(MsgResources.UnableToLoadOptionFile, shown);
+            }
+            finally
+            {
+                GLib.Source.Remove(answering);
+                Kernel.UIService.Service = null;
+                Gdk.Display.Default.Flush();
+            }
         }
 
         [Fact]

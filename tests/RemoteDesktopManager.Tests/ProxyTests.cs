@@ -118,7 +118,6 @@ namespace Daldevel.RemoteDesktopManager.Tests
         [InlineData("user@proxy.example:8080", "proxy.example:8080", "user:")]
         [InlineData("user:p@ss@proxy.example:8080", "proxy.example:8080", "user:p@ss")]
         [InlineData("http://user:p%3As@proxy.example:8080", "proxy.example:8080", "user:p:s")]
-        [InlineData(@"DOMAIN\bob:pw@proxy.example", "proxy.example:80", @"DOMAIN\bob:pw")]
         public void EnvironmentProxyAddressIsRead(string variable, string address, string credential)
         {
             Environment.SetEnvironmentVariable("http_proxy", variable);

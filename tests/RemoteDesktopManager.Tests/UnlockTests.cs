@@ -47,9 +47,10 @@ namespace Daldevel.RemoteDesktopManager.Tests
             SaveOptionsWithPassword("secret", false);
             using var app = AppProcess.Start();
 
-            Answer(WaitForWindow(IsPrompt), "wrong", "Return");
+            var first = WaitForPrompt(0);
+            Answer(first, "wrong", "Return");
             Answer(WaitForWindow(properties => properties.Contains("_NET_WM_WINDOW_TYPE_DIALOG")), null, "Return");
-            var prompt = WaitForWindow(IsPrompt);
+            var prompt = WaitForPrompt(first);
 
             if (secondAnswer == null)
             {
@@ -82,13 +83,24 @@ namespace Daldevel.RemoteDesktopManager.Tests
             return !properties.Contains("WM_CLIENT_LEADER(WINDOW)");
         }
 
-        private static long WaitForWindow(Func<string, bool> propertiesMatch)
+        /// <summary>
+        /// A prompt other than the one answered before, once it is drawn: the program gives its
+        /// password field the keyboard focus when the prompt opens, before it is first drawn.
+        /// </summary>
+        private static long WaitForPrompt(long answered)
+        {
+            var prompt = WaitForWindow(IsPrompt, answered);
+            AppProcess.WaitUntilDrawn(prompt);
+            return prompt;
+        }
+
+        private static long WaitForWindow(Func<string, bool> propertiesMatch, long except = 0)
         {
             var stopwatch = Stopwatch.StartNew();
             while (stopwatch.Elapsed < TimeSpan.FromSeconds(30))
             {
                 var window = AppProcess.WaitForWindows(Title, TimeSpan.FromSeconds(30))
-                    .FirstOrDefault(w => propertiesMatch(AppProcess.Run("xprop", "-id", w.ToString(), "_NET_WM_WINDOW_TYPE", "WM_CLIENT_LEADER")));
+                    .FirstOrDefault(w => w != except && propertiesMatch(AppProcess.Run("xprop", "-id", w.ToString(), "_NET_WM_WINDOW_TYPE", "WM_CLIENT_LEADER")));
                 if (window != 0)
                     return window;
 
