@@ -63,9 +63,4 @@ namespace Daldevel.RemoteDesktopManager
 
         public abstract bool IsValidConnectionType(ConnectionType connectionType);
     }
-
-    public static class FilterConsts
-    {
-        public const string CFG_RDM_FILTER = "Remote Desktop Manager options (*.cfg)|*.cfg";
-    }
 }

@@ -134,5 +134,3 @@ internal static class Program
         }
     }
 }
-
-internal sealed record Global(uint Name, string Interface, uint Version);

@@ -4,18 +4,6 @@ using System.Text;
 
 namespace Daldevel.Cryptography
 {
-    public enum CipherTextVersion : byte
-    {
-        Latest = 1
-    }
-
-    public class DaldevelCryptoException : Exception
-    {
-        public DaldevelCryptoException(string message, Exception innerException = null) : base(message, innerException)
-        {
-        }
-    }
-
     /// <summary>
     /// Authenticated encryption (AES-GCM) with a key taken as is or derived from a password
     /// (PBKDF2-SHA256 with the caller's iteration count). A cipher text is: version, salt, nonce,

@@ -20,14 +20,3 @@ namespace Services.Helpers
         }
     }
 }
-
-namespace Services.Managers
-{
-    public static class LibraryManager
-    {
-        /// <summary>
-        /// Set once the program has registered its services.
-        /// </summary>
-        public static bool ServicesReady { get; set; }
-    }
-}

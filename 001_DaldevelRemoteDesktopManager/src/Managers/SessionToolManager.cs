@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Daldevel.RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {
@@ -14,18 +13,6 @@ namespace Daldevel.RemoteDesktopManager.Managers
         {
             var descriptor = SessionToolTypeManager.Descriptors.FirstOrDefault(d => string.Equals(SessionToolTypeManager.GetTypeID(d.ConnectionType, d.SubType), id, StringComparison.OrdinalIgnoreCase));
             return descriptor?.DefaultVisibility ?? MacroScriptToolVisibility.All;
-        }
-    }
-
-    public static class SupportManager
-    {
-        /// <summary>
-        /// A session tool type is supported unless the policy turns it off.
-        /// </summary>
-        public static bool IsSupported(SessionToolConnectionTypeDescriptor descriptor)
-        {
-            var typeId = SessionToolTypeManager.GetTypeID(descriptor.ConnectionType, descriptor.SubType);
-            return !(PolicyManager.Policy.DisabledSessionToolTypes ?? Array.Empty<string>()).Contains(typeId, StringComparer.OrdinalIgnoreCase);
         }
     }
 }

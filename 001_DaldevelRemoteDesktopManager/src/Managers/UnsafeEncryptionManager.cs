@@ -20,12 +20,4 @@ namespace Daldevel.RemoteDesktopManager.Managers
             return Managed.DecryptWithPasswordAsUtf8String(value, key, Iterations, null);
         }
     }
-
-    /// <summary>
-    /// Holds the master key, known once the application password has been given.
-    /// </summary>
-    public static class UnsafeAdvancedEncryptionManager
-    {
-        public static byte[] Masterkey { get; internal set; }
-    }
 }

@@ -33,20 +33,4 @@ namespace Daldevel.RemoteDesktopManager.Services
 
         void RemoveStatusNotification(uint contextId, uint messageId);
     }
-
-    public interface ILockService
-    {
-        bool IsLocked { get; }
-
-        bool CanLockWithApplicationPassword { get; }
-
-        bool EnsureApplicationUnlocked(string password, bool silent);
-    }
-
-    public interface IApplicationService
-    {
-        bool IsInternetConnected { get; }
-
-        ApplicationDescriptor Descriptor { get; }
-    }
 }

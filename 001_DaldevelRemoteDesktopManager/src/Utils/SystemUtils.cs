@@ -6,17 +6,4 @@ namespace Daldevel.Utils
     {
         public static bool RunningInX86 => !Environment.Is64BitProcess;
     }
-
-    public static class SystemHelper
-    {
-        /// <summary>
-        /// The desktop of the session, such as "GNOME" or "KDE", from the session's environment;
-        /// empty when none is set.
-        /// </summary>
-        public static string DesktopEnvironment =>
-            Environment.GetEnvironmentVariable("XDG_CURRENT_DESKTOP")
-            ?? Environment.GetEnvironmentVariable("XDG_SESSION_DESKTOP")
-            ?? Environment.GetEnvironmentVariable("DESKTOP_SESSION")
-            ?? string.Empty;
-    }
 }

@@ -1,26 +1,10 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 
 namespace Daldevel.RemoteDesktopManager.Modules
 {
-    /// <summary>
-    /// A part of the program that ships as its own assembly and registers itself at start.
-    /// </summary>
-    public interface IModule
-    {
-        void Register();
-    }
-
-    public class ModuleDiscovery
-    {
-        public List<Assembly> Assemblies { get; } = new List<Assembly>();
-
-        public List<IModule> Modules { get; } = new List<IModule>();
-    }
-
     public static class ModuleLoader
     {
         /// <summary>

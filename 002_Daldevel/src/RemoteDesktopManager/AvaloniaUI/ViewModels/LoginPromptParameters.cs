@@ -47,14 +47,4 @@ namespace Daldevel.RemoteDesktopManager.AvaloniaUI.ViewModels
 
         public DialogResult Result { get; set; } = DialogResult.Cancel;
     }
-
-    public class LoginPromptResult
-    {
-        public LoginPromptResult(string password)
-        {
-            Password = password;
-        }
-
-        public string Password { get; }
-    }
 }

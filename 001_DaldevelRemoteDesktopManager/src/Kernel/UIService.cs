@@ -80,27 +80,4 @@ namespace Daldevel.RemoteDesktopManager.Kernel
             Service?.RemoveStatusNotification(contextId, messageId);
         }
     }
-
-    public static class LockService
-    {
-        public static ILockService Service { get; set; }
-
-        public static bool IsLocked => Service.IsLocked;
-
-        public static bool CanLockWithApplicationPassword => Service.CanLockWithApplicationPassword;
-
-        public static bool EnsureApplicationUnlocked(string password, bool silent)
-        {
-            return Service.EnsureApplicationUnlocked(password, silent);
-        }
-    }
-
-    public static class ApplicationService
-    {
-        public static IApplicationService Service { get; set; }
-
-        public static bool IsInternetConnected => Service.IsInternetConnected;
-
-        public static ApplicationDescriptor Descriptor => Service.Descriptor;
-    }
 }

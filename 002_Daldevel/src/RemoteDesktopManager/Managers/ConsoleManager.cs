@@ -1,5 +1,4 @@
 using System;
-using Daldevel.RemoteDesktopManager.Services;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {
@@ -32,34 +31,6 @@ namespace Daldevel.RemoteDesktopManager.Managers
             }
 
             return result;
-        }
-    }
-
-    public static class AutoOpenManager
-    {
-        /// <summary>
-        /// Opens what a launch waits for: the engine's data source, when it is closed.
-        /// </summary>
-        public static void Process(ConnectionEngine engine)
-        {
-            if (engine?.DataSource != null && !engine.DataSource.IsLogged)
-                engine.DataSource.Login();
-        }
-    }
-
-    public static class InstanceManager
-    {
-        /// <summary>
-        /// Brings the main window back from the task bar and in front of the others.
-        /// </summary>
-        public static void BringToFront()
-        {
-            var window = GtkUIService.MainWindow;
-            if (window == null)
-                return;
-
-            window.Deiconify();
-            window.Present();
         }
     }
 }

@@ -11,9 +11,4 @@ namespace Daldevel.RemoteDesktopManager.Business.Settings
 
         public bool TreeViewHideExpiredEntries { get; set; }
     }
-
-    public class WebBrowserSettings
-    {
-        public WebBrowserExtensionMode WebBrowserExtensionMode { get; set; }
-    }
 }

@@ -1,0 +1,7 @@
+namespace Daldevel.Cryptography
+{
+    public enum CipherTextVersion : byte
+    {
+        Latest = 1
+    }
+}

@@ -1,0 +1,11 @@
+namespace Daldevel.RemoteDesktopManager.Services
+{
+    public interface ILockService
+    {
+        bool IsLocked { get; }
+
+        bool CanLockWithApplicationPassword { get; }
+
+        bool EnsureApplicationUnlocked(string password, bool silent);
+    }
+}

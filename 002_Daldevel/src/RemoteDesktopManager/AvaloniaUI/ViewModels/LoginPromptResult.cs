@@ -1,0 +1,12 @@
+namespace Daldevel.RemoteDesktopManager.AvaloniaUI.ViewModels
+{
+    public class LoginPromptResult
+    {
+        public LoginPromptResult(string password)
+        {
+            Password = password;
+        }
+
+        public string Password { get; }
+    }
+}
