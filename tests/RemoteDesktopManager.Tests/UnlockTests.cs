@@ -49,19 +49,25 @@ namespace Daldevel.RemoteDesktopManager.Tests
 
             var first = WaitForPrompt(0);
             Answer(first, "wrong", "Return");
-            Answer(WaitForWindow(properties => properties.Contains("_NET_WM_WINDOW_TYPE_DIALOG")), null, "Return");
+            Answer(WaitForWindow(properties => properties.Contains("_NET_WM_WINDOW_TYPE_DIALOG"), answered: first), null, "Return");
             var prompt = WaitForPrompt(first);
 
             if (secondAnswer == null)
             {
                 Answer(prompt, null, "Escape");
-                Assert.True(app.WaitForExit(TimeSpan.FromSeconds(20)));
+                var stopwatch = Stopwatch.StartNew();
+                while (!app.WaitForExit(TimeSpan.FromMilliseconds(250)) && stopwatch.Elapsed < TimeSpan.FromSeconds(30))
+                {
+                    Nudge(prompt);
+                }
+
+                Assert.True(app.WaitForExit(TimeSpan.Zero));
                 Assert.Equal(0, app.ExitCode);
                 return;
             }
 
             Answer(prompt, secondAnswer, "Return");
-            AppProcess.CloseWindow(WaitForWindow(properties => properties.Contains("_NET_WM_WINDOW_TYPE_NORMAL") && !IsPrompt(properties)));
+            AppProcess.CloseWindow(WaitForWindow(properties => properties.Contains("_NET_WM_WINDOW_TYPE_NORMAL") && !IsPrompt(properties), answered: prompt));
             Assert.True(app.WaitForExit(TimeSpan.FromSeconds(20)));
         }
 
@@ -76,11 +82,12 @@ namespace Daldevel.RemoteDesktopManager.Tests
 
         /// <summary>
         /// The Avalonia prompt is the program's window that GTK did not make: GTK gives each of its
-        /// windows a client leader.
+        /// windows a client leader. A window that is gone meanwhile (the message closing) has no
+        /// class either, and is none.
         /// </summary>
         private static bool IsPrompt(string properties)
         {
-            return !properties.Contains("WM_CLIENT_LEADER(WINDOW)");
+            return properties.Contains("WM_CLASS(STRING)") && !properties.Contains("WM_CLIENT_LEADER(WINDOW)");
         }
 
         /// <summary>
@@ -94,20 +101,36 @@ namespace Daldevel.RemoteDesktopManager.Tests
             return prompt;
         }
 
-        private static long WaitForWindow(Func<string, bool> propertiesMatch, long except = 0)
+        /// <summary>
+        /// The first of the program's windows whose properties match, other than except; while the
+        /// answered prompt still shows, the pointer moves over it (see Nudge).
+        /// </summary>
+        private static long WaitForWindow(Func<string, bool> propertiesMatch, long except = 0, long answered = 0)
         {
             var stopwatch = Stopwatch.StartNew();
             while (stopwatch.Elapsed < TimeSpan.FromSeconds(30))
             {
                 var window = AppProcess.WaitForWindows(Title, TimeSpan.FromSeconds(30))
-                    .FirstOrDefault(w => w != except && propertiesMatch(AppProcess.Run("xprop", "-id", w.ToString(), "_NET_WM_WINDOW_TYPE", "WM_CLIENT_LEADER")));
+                    .FirstOrDefault(w => w != except && propertiesMatch(AppProcess.Run("xprop", "-id", w.ToString(), "_NET_WM_WINDOW_TYPE", "WM_CLIENT_LEADER", "WM_CLASS")));
                 if (window != 0)
                     return window;
 
+                if (answered != 0)
+                    Nudge(answered);
                 Thread.Sleep(250);
             }
 
             throw new TimeoutException("The expected window did not show.");
+        }
+
+        /// <summary>
+        /// Moves the pointer over the window's corner, as a user's hand does. Avalonia's GLib loop
+        /// reads its X connection only when the connection has new data, so a key that came in
+        /// with the reply to one of its own requests waits for the next event; this is one.
+        /// </summary>
+        private static void Nudge(long window)
+        {
+            AppProcess.Run("xdotool", "mousemove", "--window", window.ToString(), "1", "1", "mousemove_relative", "1", "1");
         }
 
         private static void Answer(long window, string text, string key)
