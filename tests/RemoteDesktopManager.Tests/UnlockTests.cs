@@ -49,7 +49,7 @@ namespace Daldevel.RemoteDesktopManager.Tests
 
             var first = WaitForPrompt(0);
             Answer(first, "wrong", "Return");
-            Answer(WaitForWindow(properties => properties.Contains("_NET_WM_WINDOW_TYPE_DIALOG"), answered: first), null, "Return");
+            Answer(WaitForWindow(properties => properties.Contains("_NET_WM_WINDOW_TYPE_DIALOG"), first), null, "Return");
             var prompt = WaitForPrompt(first);
 
             if (secondAnswer == null)
@@ -67,7 +67,7 @@ namespace Daldevel.RemoteDesktopManager.Tests
             }
 
             Answer(prompt, secondAnswer, "Return");
-            AppProcess.CloseWindow(WaitForWindow(properties => properties.Contains("_NET_WM_WINDOW_TYPE_NORMAL") && !IsPrompt(properties), answered: prompt));
+            AppProcess.CloseWindow(WaitForWindow(properties => properties.Contains("_NET_WM_WINDOW_TYPE_NORMAL") && !IsPrompt(properties), prompt));
             Assert.True(app.WaitForExit(TimeSpan.FromSeconds(20)));
         }
 
@@ -102,16 +102,16 @@ namespace Daldevel.RemoteDesktopManager.Tests
         }
 
         /// <summary>
-        /// The first of the program's windows whose properties match, other than except; while the
-        /// answered prompt still shows, the pointer moves over it (see Nudge).
+        /// The first of the program's windows whose properties match, other than the prompt
+        /// answered last; while that prompt still shows, the pointer moves over it (see Nudge).
         /// </summary>
-        private static long WaitForWindow(Func<string, bool> propertiesMatch, long except = 0, long answered = 0)
+        private static long WaitForWindow(Func<string, bool> propertiesMatch, long answered = 0)
         {
             var stopwatch = Stopwatch.StartNew();
             while (stopwatch.Elapsed < TimeSpan.FromSeconds(30))
             {
                 var window = AppProcess.WaitForWindows(Title, TimeSpan.FromSeconds(30))
-                    .FirstOrDefault(w => w != except && propertiesMatch(AppProcess.Run("xprop", "-id", w.ToString(), "_NET_WM_WINDOW_TYPE", "WM_CLIENT_LEADER", "WM_CLASS")));
+                    .FirstOrDefault(w => w != answered && propertiesMatch(AppProcess.Run("xprop", "-id", w.ToString(), "_NET_WM_WINDOW_TYPE", "WM_CLIENT_LEADER", "WM_CLASS")));
                 if (window != 0)
                     return window;
 
