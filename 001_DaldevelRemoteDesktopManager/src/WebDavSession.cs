@@ -103,8 +103,8 @@ namespace Daldevel.RemoteDesktopManager
             var result = CompletionCode.Cancelled;
             DownloadedItem = new byte[0];
 
-            // Handlers are attached only while not connected; each reconnect attempt adds them
-            // again.
+            // Handlers are attached only while not connected; a reconnect attempt detaches those
+            // of the previous attempt first, so each handler runs once.
             if (client.State != ConnectionState.Connected)
             {
                 client.Host = host;
@@ -112,6 +112,9 @@ namespace Daldevel.RemoteDesktopManager
                 client.Port = port;
                 client.User = username;
                 client.Password = password.ToSecretString();
+                client.Connected -= OnConnected;
+                client.Completed -= OnCompleted;
+                client.Log -= OnLog;
                 client.Connected += OnConnected;
                 client.Completed += OnCompleted;
                 if (this.CommandReplyLogEnabled)
@@ -146,17 +149,20 @@ namespace Daldevel.RemoteDesktopManager
         /// <summary>
         /// Download CompletePath/Filename
         /// </summary>
-        /// <returns>TRUE if no exceptions occured, FALSE otherwise</returns>
+        /// <returns>TRUE if connected and no exceptions occured, FALSE otherwise</returns>
         public bool GetConnections()
         {
             try
             {
                 if (client.State == ConnectionState.Connected) /* Webdav */
                     client.List(completePath + "/");
+                else
+                    return false;
             }
             catch (Exception ex)
             {
                 LogManager.LogDebug("Exception: " + ex);
+                return false;
             }
 
             getConnectionsWaitHandle.WaitOne(5000);
@@ -170,13 +176,14 @@ namespace Daldevel.RemoteDesktopManager
         /// Write CompletePath/Filename with the passed byte array
         /// </summary>
         /// <param name="byteArray">Byte sequence to write</param>
-        /// <returns>TRUE if no exceptions occured, FALSE otherwise</returns>
+        /// <returns>TRUE if the upload completed within 5 seconds, FALSE otherwise</returns>
         public bool SaveConnection(byte[] byteArray)
         {
+            // A completion left over from an earlier upload, such as GetConnections' empty
+            // document, must not stand for this one.
+            saveConnectionsWaitHandle.Reset();
             client.Upload(byteArray, FileUtils.Combine(completePath, filename));
-            // Returns true even if the 5 second wait runs out before the upload completes.
-            saveConnectionsWaitHandle.WaitOne(5000);
-            return true;
+            return saveConnectionsWaitHandle.WaitOne(5000);
         }
 
         private void OnCompleted(object sender, EventArgs e)

@@ -142,6 +142,35 @@ namespace Daldevel.RemoteDesktopManager.Tests
             Assert.Empty(lost);
         }
 
+        [Fact]
+        public void ResettingTheTerminalColoursGivesEachItsDefaultValue()
+        {
+            var options = new Option();
+            var colours = typeof(Option).GetProperties().Where(p => p.Name.StartsWith("SSHTerminalColor", StringComparison.Ordinal)).ToList();
+            foreach (var colour in colours)
+                colour.SetValue(options, "#123456");
+
+            options.SetDefaultSSHTerminalColor();
+
+            Assert.All(colours, colour => Assert.Equal(AttributeValue(colour), colour.GetValue(options)));
+        }
+
+        /// <summary>
+        /// A two-factor value that the key at hand does not open is saved back as it was read.
+        /// </summary>
+        [Fact]
+        public void ATwoFactorValueThatCannotBeOpenedIsSavedUnchanged()
+        {
+            TestEnvironment.ResetOptionFolder();
+            var sealedValue = Managed.EncryptWithPasswordAsBase64String("duo-key", "another key", 10000, null, CipherTextVersion.Latest);
+            WriteOptionFile(FileManager.CurrentOptionFileName, "<EncryptedTwoFactorDuo>" + sealedValue + "</EncryptedTwoFactorDuo>");
+
+            OptionManager.LoadOptions();
+            OptionManager.SaveOptions(true);
+
+            Assert.Contains(sealedValue, File.ReadAllText(FileManager.CurrentOptionFileName));
+        }
+
         [Theory]
         [InlineData("<UIScaleFactor>1.5</UIScaleFactor><UIGtkScaleFactor>2</UIGtkScaleFactor>", 1.5)]
         [InlineData("<UIScaleFactor>1.5</UIScaleFactor><UIGtkScaleFactor>2</UIGtkScaleFactor><OverrideGtkScaling>true</OverrideGtkScaling>", 2.0)]

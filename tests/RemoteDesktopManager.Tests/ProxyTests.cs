@@ -137,6 +137,7 @@ namespace Daldevel.RemoteDesktopManager.Tests
         [InlineData(false, "a.example, b.example", "b.example", true)]
         [InlineData(true, "skip.example;other.example", "other.example", true)]
         [InlineData(true, "skip.example;other.example", "site.example", false)]
+        [InlineData(true, "skip.example;*.example.com", "www.example.com", true)]
         public void BypassListIsHonoured(bool custom, string bypassList, string host, bool bypassed)
         {
             IWebProxy proxy;

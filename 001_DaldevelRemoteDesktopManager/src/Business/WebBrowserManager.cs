@@ -828,12 +828,8 @@ $@"(function(){{
                 dataStream.Write(bytes, 0, bytes.Length);
             }
 
-            using (var response = (HttpWebResponse)request.GetResponse())
-            {
-                // The response is disposed when the block exits, so only its status and headers
-                // are usable by the caller.
-                return response;
-            }
+            // The caller reads the response's status and headers, then disposes it.
+            return (HttpWebResponse)request.GetResponse();
         }
         #endregion
         #region Private

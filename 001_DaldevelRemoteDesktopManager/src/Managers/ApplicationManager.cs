@@ -566,8 +566,13 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
                 bool revocationCheck = OptionManager.Options.CheckForServerCertificateRevocation;
 
+                // As in DiagnoseCertificate, a policy value of 1 (on) or 2 (off) overrides the
+                // option.
+                var revocationPolicy = PolicyManager.Policy.CheckForServerCertificateRevocation;
+                if (revocationPolicy == 1 || revocationPolicy == 2) revocationCheck = revocationPolicy == 1;
+
                 // Without internet access an online revocation lookup cannot succeed, so
-                // revocation checking is turned off regardless of the option.
+                // revocation checking is turned off regardless of the option and the policy.
                 if (!SystemManager.AllowInternetAccess) revocationCheck = false;
 
                 if (!revocationCheck)

@@ -246,10 +246,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
                             _ => SoundHook.Disabled,
                         };
 
-                        // This compares against the empty string, not null, so a missing key
-                        // yields null and turns capture redirection on; only a key present with an
-                        // empty value turns it off.
-                        connection.RDP.AudioCaptureRedirectionMode = iniParser.GetSetting("remmina", "microphone") != String.Empty;
+                        // A missing key or an empty value leaves capture redirection off.
+                        connection.RDP.AudioCaptureRedirectionMode = !String.IsNullOrEmpty(iniParser.GetSetting("remmina", "microphone"));
                         connection.UsesPrinters = iniParser.GetSetting("remmina", "shareprinter") == "1";
                         connection.UsesSmartDevices = iniParser.GetSetting("remmina", "sharesmartcard") == "1";
                     }
@@ -386,9 +384,9 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 case "SFTP":
                     connection.ConnectionType = ConnectionType.SFTP;
                     connection.Ftp.Host = connectionStr = BusinessHelper.TrimPort(iniParser.GetSetting("remmina", "server") ?? string.Empty);
-                    // SFTP passes 21 as the fallback port when the server value has no port,
-                    // unlike the SSH case, which uses ExtractPort's own default.
-                    connection.Ftp.Port = BusinessHelper.ExtractPort(iniParser.GetSetting("remmina", "server"), 21);
+                    // SFTP runs over SSH, so 22 is the fallback port when the server value has no
+                    // port.
+                    connection.Ftp.Port = BusinessHelper.ExtractPort(iniParser.GetSetting("remmina", "server"), 22);
                     connection.Ftp.UserName = iniParser.GetSetting("remmina", "username") ?? string.Empty;
                     connection.Ftp.AlwaysAskForPassword = true;
                     switch (iniParser.GetSetting("remmina", "ssh_auth"))

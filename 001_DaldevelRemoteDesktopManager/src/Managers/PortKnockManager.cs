@@ -56,6 +56,15 @@ public static class PortKnockManager
 
     public static void Knock(Business.PortKnockInfo knockInfo)
     {
+        // A sequence still running is dropped with its handlers, so its completion cannot end
+        // the new one.
+        if (client != null)
+        {
+            client.Completed -= Client_OnCompleted;
+            client.Log -= Client_OnLog;
+            client.Dispose();
+        }
+
         client = new PortKnockClient()
         {
             Host = knockInfo.Host,

@@ -562,9 +562,10 @@ public static class ProxyManager
         else
         {
             // Custom bypass entries are separated by ';', unlike the ',' used for environment and
-            // GNOME lists.
+            // GNOME lists. Wildcard entries such as "*.example.com" are turned into regexes; the
+            // others are regexes already.
             string[] bypass = proxySettings.BypassList.Split(';');
-            res = new WebProxy(http, proxySettings.BypassOnLocal, bypass);
+            res = new WebProxy(http, proxySettings.BypassOnLocal, bypass.Select(entry => entry.Contains('*') ? ConvertBypassListToRegex([entry])[0] : entry).ToArray());
         }
 
         res.Credentials = GetProxyNetworkCredential(proxySettings);

@@ -1,5 +1,5 @@
 using System;
-using System.Collections.Generic;
+using System.Collections.Concurrent;
 using System.Timers;
 using Daldevel.RemoteDesktopManager.Kernel;
 
@@ -38,7 +38,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
     /// the next timed message.
     /// </summary>
     private static readonly System.Timers.Timer NotificationTimer = new System.Timers.Timer(1);
-    private static readonly Queue<NotificationEvent> Queue = new Queue<NotificationEvent>();
+    private static readonly ConcurrentQueue<NotificationEvent> Queue = new ConcurrentQueue<NotificationEvent>();
 
     static StatusNotificationManager()
     {

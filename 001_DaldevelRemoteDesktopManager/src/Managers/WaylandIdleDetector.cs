@@ -83,13 +83,14 @@ internal sealed class WaylandIdleDetector : IIdleDetector
                 ? display
                 : System.IO.Path.Combine(runtimeDir ?? string.Empty, display);
 
-            var connection = new Socket(AddressFamily.Unix, SocketType.Stream, ProtocolType.Unspecified);
+            // The connection is closed when this thread ends, also when Connect throws.
+            using var connection = new Socket(AddressFamily.Unix, SocketType.Stream, ProtocolType.Unspecified);
             connection.Connect(new UnixDomainSocketEndPoint(socketPath));
-            // Stop may have run while Connect blocked; checking running under the lock keeps a
-            // stopped detector from holding a socket.
+            // Stop may have run while Connect blocked, and Start again with a thread of its own;
+            // checking both under the lock keeps a stopped detector from holding a socket.
             lock (gate)
             {
-                if (!running)
+                if (!running || thread != Thread.CurrentThread)
                 {
                     connection.Close();
                     return;

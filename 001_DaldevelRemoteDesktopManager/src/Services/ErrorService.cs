@@ -25,13 +25,9 @@ namespace Daldevel.RemoteDesktopManager.Services
             return ErrorManager.GetErrorReportContent(content, includeDiagnostic, details);
         }
 
-        /// <summary>
-        /// showPrompt is not passed to the manager, so this call behaves the same whatever value
-        /// the caller gives.
-        /// </summary>
         public bool HandleError(Exception exception, bool showPrompt = true)
         {
-            return ErrorManager.HandleError(exception);
+            return ErrorManager.HandleError(exception, showPrompt);
         }
 
         public bool IsException<T>(Exception exception, params string[] messages) where T : Exception

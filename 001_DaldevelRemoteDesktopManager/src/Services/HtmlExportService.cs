@@ -36,7 +36,7 @@ namespace Daldevel.RemoteDesktopManager.Services
 
         public string GetRowTable(string[] cols, string[][] rows, bool showWhenNoData = false)
         {
-            return HtmlExportManager.GetRowTable(cols, rows, false);
+            return HtmlExportManager.GetRowTable(cols, rows, showWhenNoData);
         }
 
         public string GetRowValueDate(DateTime? dateTime, bool longDateFormat = false)

@@ -44,13 +44,9 @@ public class OverviewService : Daldevel.RemoteDesktopManager.Services.IOverviewS
         return Daldevel.RemoteDesktopManager.Managers.OverviewManager.GetImageFromConnection(engine, connection);
     }
 
-    /// <summary>
-    /// showWhenNoData is ignored and false is always forwarded, so a table with no rows behaves as
-    /// if the flag were off.
-    /// </summary>
     public string GetRowTable(string[] cols, string[][] rows, bool showWhenNoData = false)
     {
-        return Daldevel.RemoteDesktopManager.Managers.OverviewManager.GetRowTable(cols, rows, false);
+        return Daldevel.RemoteDesktopManager.Managers.OverviewManager.GetRowTable(cols, rows, showWhenNoData);
     }
 
     public string GetRowValueDate(System.Nullable<System.DateTime> dateTime, bool longDateFormat = false)

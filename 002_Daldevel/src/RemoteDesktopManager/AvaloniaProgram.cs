@@ -124,7 +124,7 @@ namespace Daldevel.RemoteDesktopManager
                     SetAvaloniaAccentColor(avaloniaApp, fallbackAccent);
                     
                     // WARNING: Register a callback that retrieves the value after the desktop theme is completely loaded, and RE-SET AVALONIA's accent color. Sadly, if we poll the value too soon, it won't be loaded correctly yet. Not sure of a better way to handle this...
-                    if (gtkSettings != null && detectedAccent != null)
+                    if (gtkSettings != null)
                     {
                         try
                         {

@@ -413,8 +413,6 @@ namespace Daldevel.RemoteDesktopManager.Business.Options
             // assignments in this constructor do not touch colours, so moving this call up or down
             // only affects RDPApplicationIntegrationMode.
             Initialize();
-            SSHTerminalColorSelectionBackground = COLOR_DEFAULT_FOREGROUND;
-            SSHTerminalColorSelectionForeground = COLOR_DEFAULT_BACKGROUND;
 
             LoginAttemptDateFilter = DateFilter.Today;
             LoginAttemptDateUsed = true;
@@ -3011,8 +3009,8 @@ namespace Daldevel.RemoteDesktopManager.Business.Options
 
                 // When the application password is required but not yet supplied, or decryption
                 // fails, the ciphertext is parked as-is in EncryptedTwoFactorDuoPlain. While still
-                // locked, the getter returns that parked text unchanged, so saving does not lose
-                // the value.
+                // locked, or while TwoFactorDuo stays empty, the getter returns that parked text
+                // unchanged, so saving does not lose the value.
                 if (IsTwoFactorLocked() || !TryDecryptTwoFactorValue(value, out var decrypted))
                 {
                     EncryptedTwoFactorDuoPlain = value;
@@ -3020,6 +3018,7 @@ namespace Daldevel.RemoteDesktopManager.Business.Options
                 }
 
                 TwoFactorDuo = decrypted;
+                EncryptedTwoFactorDuoPlain = null;
             }
         }
 
@@ -3052,6 +3051,7 @@ namespace Daldevel.RemoteDesktopManager.Business.Options
                 }
 
                 TwoFactorGoogleAuthenticator = decrypted;
+                EncryptedTwoFactorGoogleAuthenticatorPlain = null;
             }
         }
 
@@ -3080,6 +3080,7 @@ namespace Daldevel.RemoteDesktopManager.Business.Options
                 }
 
                 TwoFactorYubiKey = decrypted;
+                EncryptedTwoFactorYubiKeyPlain = null;
             }
         }
 
@@ -3097,13 +3098,13 @@ namespace Daldevel.RemoteDesktopManager.Business.Options
 
         /// <summary>
         /// Returns the ciphertext to save. It uses Key() first, then wraps that result with the
-        /// master key when password encryption is on and a master key is loaded. When locked, or
-        /// when encryption throws, it returns plainValue, the parked ciphertext from load (null if
-        /// none).
+        /// master key when password encryption is on and a master key is loaded. When locked, when
+        /// the live value is empty while a ciphertext that could not be opened is parked, or when
+        /// encryption throws, it returns plainValue, the parked ciphertext from load (null if none).
         /// </summary>
         private string EncryptTwoFactorValue(string value, string plainValue)
         {
-            if (IsTwoFactorLocked())
+            if (IsTwoFactorLocked() || string.IsNullOrEmpty(value) && plainValue != null)
             {
                 return plainValue;
             }
@@ -3305,8 +3306,8 @@ namespace Daldevel.RemoteDesktopManager.Business.Options
         public string SSHKeyPath { get; set; }
 
         /// <summary>
-        /// Resets all twenty terminal colours to the COLOR_* constants. These are the same values
-        /// as the [DefaultValue] attributes, so after a reset none of the colours is saved.
+        /// Resets all twenty-two terminal colours to the COLOR_* constants. These are the same
+        /// values as the [DefaultValue] attributes, so after a reset none of the colours is saved.
         /// </summary>
         public void SetDefaultSSHTerminalColor()
         {
@@ -3333,6 +3334,9 @@ namespace Daldevel.RemoteDesktopManager.Business.Options
             SSHTerminalColorBrightMagenta = COLOR_ANSI_MAGENTA_BOLD;
             SSHTerminalColorBrightCyan = COLOR_ANSI_CYAN_BOLD;
             SSHTerminalColorBrightWhite = COLOR_ANSI_WHITE_BOLD;
+
+            SSHTerminalColorSelectionBackground = COLOR_DEFAULT_FOREGROUND;
+            SSHTerminalColorSelectionForeground = COLOR_DEFAULT_BACKGROUND;
         }
 
 
