@@ -192,13 +192,13 @@ namespace Daldevel.RemoteDesktopManager
             if (resultArray == null || resultArray.Length < 1) { return; }
 
             // Only the first completed transfer is acted on.
-            IDaldevelProtocolsResult lastResult = resultArray[0];
+            IDaldevelProtocolsResult firstResult = resultArray[0];
 
-            if (lastResult.Id != IntPtr.Zero)
+            if (firstResult.Id != IntPtr.Zero)
             {
-                if (lastResult.DaldevelProtocolsCommandType == ResultType.DirList_result)
+                if (firstResult.DaldevelProtocolsCommandType == ResultType.DirList_result)
                 {
-                    IDaldevelProtocolsResultListItem[] list = lastResult.GetList();
+                    IDaldevelProtocolsResultListItem[] list = firstResult.GetList();
                     // Names are compared exactly, so a file that differs only by case is treated
                     // as missing and an empty list is uploaded.
                     if (list.Contains(list.FirstOrDefault((i) => i.Name == filename)))
@@ -222,15 +222,15 @@ namespace Daldevel.RemoteDesktopManager
                         getConnectionsWaitHandle.Set();
                     }
                 }
-                else if (lastResult.DaldevelProtocolsCommandType == ResultType.MkdRec_result)
+                else if (firstResult.DaldevelProtocolsCommandType == ResultType.MkdRec_result)
                 {
                     createDirectoriesWaitHandle.Set();
                 }
-                else if (lastResult.DaldevelProtocolsCommandType == ResultType.Upload_result)
+                else if (firstResult.DaldevelProtocolsCommandType == ResultType.Upload_result)
                 {
                     saveConnectionsWaitHandle.Set();
                 }
-                else if (lastResult.DaldevelProtocolsCommandType == ResultType.Download_result)
+                else if (firstResult.DaldevelProtocolsCommandType == ResultType.Download_result)
                 {
                     getConnectionsWaitHandle.Set();
                 }

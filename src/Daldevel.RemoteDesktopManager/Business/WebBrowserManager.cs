@@ -211,7 +211,7 @@ namespace Daldevel.RemoteDesktopManager.Business
         #region Scripts JS
 
         public static string CustomFieldFunctionScript => ManifestManager.GetText(CustomFieldFunction);
-        public static string FieldFinderScript => ManifestManager.GetText(AUTO_LOGIN_SCRIPT);
+        public static string FieldFinderScript => ManifestManager.GetText(FRAME_REGISTER_SCRIPT);
         public static string MainAutoLoginScript => ManifestManager.GetText(MAIN_AUTO_LOGIN_SCRIPT);
 
         #endregion
@@ -229,8 +229,7 @@ namespace Daldevel.RemoteDesktopManager.Business
             }
 
             // Unlike HttpClient, each call returns a new client that the caller must dispose.
-            var httpClient = new HttpClient(handler);
-            return httpClient;
+            return new HttpClient(handler);
         }
 
         public static bool EnsureWellFormattedUrl(string url, out string formattedUrl)
@@ -263,7 +262,7 @@ namespace Daldevel.RemoteDesktopManager.Business
             }
         }
 
-        private const string AUTO_LOGIN_SCRIPT = "Daldevel.RemoteDesktopManager.Resources.JS.FrameRegister.js";
+        private const string FRAME_REGISTER_SCRIPT = "Daldevel.RemoteDesktopManager.Resources.JS.FrameRegister.js";
         private const string CustomFieldFunction = "Daldevel.RemoteDesktopManager.Resources.JS.CustomFieldFunction.js";
         private const string MAIN_AUTO_LOGIN_SCRIPT = "Daldevel.RemoteDesktopManager.Resources.JS.AutoLogin.js";
         public static void FillAutoLogin(ConnectionEngine engine, IWebView webBrowser, IWebConnection webConnection, Connection connection, bool alreadySubmited)
@@ -408,8 +407,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
             // Variables are replaced even for an empty script, so the result is never null from
             // here.
-            var finalScript = VariableManager.ReplaceVariables(engine, originalScript, connection);
-            return (finalScript);
+            return VariableManager.ReplaceVariables(engine, originalScript, connection);
         }
 
         public static void SetProxy(IWebView webView, Connection connection)
@@ -770,8 +768,7 @@ $@"(function(){{
                     {
                         using (var reader = new StreamReader(dataStream))
                         {
-                            var responseFromServer = reader.ReadToEnd();
-                            return responseFromServer;
+                            return reader.ReadToEnd();
                         }
                     }
                 }
@@ -890,11 +887,10 @@ $@"(function(){{
                 return false;
             }
 
-            IWebView webView1 = webBrowser;
             // The bools are lowercased to make them valid JavaScript literals.
-            string str = "window.top.autoFill.run(" + alreadySubmited.ToString().ToLower() + ", " + webConnection.AutoSubmit.ToString().ToLower() + ")";
+            string script = "window.top.autoFill.run(" + alreadySubmited.ToString().ToLower() + ", " + webConnection.AutoSubmit.ToString().ToLower() + ")";
 
-            webView1.ExecuteJavaScript(str);
+            webBrowser.ExecuteJavaScript(script);
             return true;
         }
         #endregion FillAutoLogin

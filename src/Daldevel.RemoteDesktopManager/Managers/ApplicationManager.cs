@@ -183,7 +183,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             startupWatch?.Stop();
         }
 
-        public static string DiagnoseCertificate(X509Certificate2Collection certificates, X509Chain chain, SslPolicyErrors? sslPolicyErrorsrrors)
+        public static string DiagnoseCertificate(X509Certificate2Collection certificates, X509Chain chain, SslPolicyErrors? sslPolicyErrors)
         {
 
             // An empty collection or missing chain gives an empty report, not an error.
@@ -223,7 +223,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 msg = msg + "==============CERTIFICATE  DIAGNOSTIC FOR " + cert.GetNameInfo(X509NameType.SimpleName, false) + " =================" +
                       crlf;
                 msg = msg + "ISSUED TO : " + cert.GetNameInfo(X509NameType.SimpleName, false) + crlf;
-                msg = msg + "ISSUER : " + cert.Issuer + string.Empty + crlf;
+                msg = msg + "ISSUER : " + cert.Issuer + crlf;
                 msg = msg + "EXPIRATION : " + cert.GetExpirationDateString() + crlf;
                 msg = msg + "THUMBPRINT : " + cert.Thumbprint + crlf;
                 msg = msg + "REVOCATION MODE : " + chain.ChainPolicy.RevocationMode.ToString() + crlf;
@@ -233,7 +233,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 msg = msg + "CERTIFICATE VALID : " + chain.Build(cert).ToString() + crlf;
 
                 msg = msg + "CERTIFICATE CHAIN :" + crlf;
-                msg = msg + "HOSTNAME MISMATCH : " + (sslPolicyErrorsrrors.HasValue && sslPolicyErrorsrrors.Value.HasFlag(SslPolicyErrors.RemoteCertificateNameMismatch)).ToString() + crlf;
+                msg = msg + "HOSTNAME MISMATCH : " + (sslPolicyErrors.HasValue && sslPolicyErrors.Value.HasFlag(SslPolicyErrors.RemoteCertificateNameMismatch)).ToString() + crlf;
                 msg += crlf;
                 for (int i = 0; i < chain.ChainElements.Count; i++)
                 {
@@ -303,8 +303,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 // The certificate is written to a temp file because certutil reads it from a path;
                 // the file is deleted after the tool exits, but not if an exception occurs
                 // earlier.
-                string trusteststoreFileName = Path.GetTempFileName();
-                File.WriteAllBytes(trusteststoreFileName, certificate.Export(X509ContentType.Cert));
+                string certificateFileName = Path.GetTempFileName();
+                File.WriteAllBytes(certificateFileName, certificate.Export(X509ContentType.Cert));
 
 
                 var process = new Process()
@@ -315,7 +315,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                                 RedirectStandardOutput = true,
                                 CreateNoWindow = true,
                                 FileName = "certutil.exe",
-                                Arguments = "-verify " + trusteststoreFileName
+                                Arguments = "-verify " + certificateFileName
                             }
                 };
 
@@ -324,7 +324,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 // and stall the child process.
                 string output = process.StandardOutput.ReadToEnd();
                 process.WaitForExit();
-                File.Delete(trusteststoreFileName);
+                File.Delete(certificateFileName);
                 return output;
 
             }
@@ -362,7 +362,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             return true;
         }
 
-        public new static void Dispose()
+        public static void Dispose()
         {
             //try to delete the temporary file generated, sometimes it fails if the file is open
             var path = FileManager.TempDirectory;
@@ -519,10 +519,10 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 // entry.
                 if (string.IsNullOrEmpty(hostname))
                 {
-                    var huh = sender.GetType().Name;
-                    LogManager.LogSilentError(string.Format(MsgResources.CertificateValidationHostnameNotFoundForTypeX, huh), true);
+                    var senderTypeName = sender.GetType().Name;
+                    LogManager.LogSilentError(string.Format(MsgResources.CertificateValidationHostnameNotFoundForTypeX, senderTypeName), true);
                     //now resolved in CertificateHelper#ResolveHostname, but may still happen
-                    hostname = huh + c.Thumbprint;
+                    hostname = senderTypeName + c.Thumbprint;
                 }
 
                 // A refusal is remembered for 10 seconds after the last cancel or pending prompt;
@@ -642,11 +642,10 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 LogManager.LogSilentError(string.Format(MsgResources.CertificateValidationHostnameNotFoundForTypeX, sender.GetType().Name), true);
                 hostname = sender.GetType() + "  " + c.Thumbprint;
             }
-            // Despite its name the result is used as an accept condition: an existing host and
-            // certificate pair skips the prompt.
-            bool refused = CertificateManager.FindCertificateHostPair(hostname, c);
+            // An existing host and certificate pair skips the prompt.
+            bool pairKnown = CertificateManager.FindCertificateHostPair(hostname, c);
 
-            if (errors == SslPolicyErrors.None || refused || CertificateManager.IsCertificateKnownForHost(c, hostname))
+            if (errors == SslPolicyErrors.None || pairKnown || CertificateManager.IsCertificateKnownForHost(c, hostname))
             {
                 return true;
             }
@@ -659,8 +658,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
             }
             // OK and Yes both record the pair so later calls for this host skip the dialog; only
             // Yes also remembers it through RememberCertificateForHost.
-            bool acceptedOnce = (result == DialogResult.OK || result == DialogResult.Yes);
-            if (acceptedOnce && !CertificateManager.FindCertificateHostPair(hostname, c))
+            bool accepted = (result == DialogResult.OK || result == DialogResult.Yes);
+            if (accepted && !CertificateManager.FindCertificateHostPair(hostname, c))
             {
                 CertificateManager.AddHostCertificatePair(hostname, c);
             }
@@ -725,9 +724,9 @@ namespace Daldevel.RemoteDesktopManager.Managers
                     {
                         applicationInstallUniqueID = Guid.NewGuid().ToString();
 
-                        using (HashAlgorithm hashAlgorithm2 = new SHA512Managed())
+                        using (HashAlgorithm hashAlgorithm = new SHA512Managed())
                         {
-                            applicationInstallIdHash = ApplicationManager.GetStringFromHash(hashAlgorithm2.ComputeHash(Encoding.UTF8.GetBytes(applicationInstallUniqueID + machineName)));
+                            applicationInstallIdHash = ApplicationManager.GetStringFromHash(hashAlgorithm.ComputeHash(Encoding.UTF8.GetBytes(applicationInstallUniqueID + machineName)));
                         }
 
                         OptionManager.OptionExtension.InstallationID = applicationInstallUniqueID;

@@ -12,8 +12,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
         public static BaseConnectionDataSource DefaultDataSource => DataSources.FirstOrDefault(ds => ds.IsDefault) ?? DataSources.FirstOrDefault();
 
         /// <summary>
-        /// Brings the data sources of an older version up to date together: two data sources with
-        /// the same id keep one.
+        /// Brings the data sources of an older version up to date together: of data sources that
+        /// share an id, the first keeps it and each later one gets a new id.
         /// </summary>
         public static void MigrateDataSources(BaseConnectionDataSource[] dataSources)
         {

@@ -50,12 +50,12 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 // Must run before the lookup below, which reads the effective mode from the
                 // connection and so sees the value just set.
                 connection.Security.SynchronizeDocumentToOfflineMode = offlineSyncMode;
-                var embeddePersistenceMode =
+                var effectiveOfflineSyncMode =
                     OfflineManager.GetSynchronizeDocumentToOfflineMode(EngineCurrencyManager.CurrentUIEngine,
                         connection);
 
                 if ((mode == DocumentDataMode.Embedded || mode == DocumentDataMode.EmbeddedInAttachment)
-                    && embeddePersistenceMode == SynchronizeDocumentToOfflineMode.AlwaysAskToRead)
+                    && effectiveOfflineSyncMode == SynchronizeDocumentToOfflineMode.AlwaysAskToRead)
                 {
                     var maximumFileSize = EngineCurrencyManager.DataSourceEngine.DataSourceSettings
                         .OfflineModeDocumentSyncMaximumFileSize;
@@ -281,18 +281,18 @@ namespace Daldevel.RemoteDesktopManager.Managers
                     return null;
                 }
 
-                string fileNameAsFilter = FileUtils.GetExtension(fileName);
-                if (string.IsNullOrEmpty(fileNameAsFilter))
+                string extension = FileUtils.GetExtension(fileName);
+                if (string.IsNullOrEmpty(extension))
                 {
                     return null;
                 }
 
-                fileNameAsFilter = fileNameAsFilter.TrimStart('.');
+                extension = extension.TrimStart('.');
 
-                return descriptors.FirstOrDefault(connectionTypeDescriptor =>
+                return descriptors.FirstOrDefault(descriptor =>
                 {
                     return
-                        connectionTypeDescriptor.Filter.Any(filter => filter.ToUpper() == fileNameAsFilter.ToUpper());
+                        descriptor.Filter.Any(filter => filter.ToUpper() == extension.ToUpper());
                 })?.NewInstance(engine);
             }
 

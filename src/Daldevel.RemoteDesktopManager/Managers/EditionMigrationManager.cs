@@ -103,18 +103,18 @@ namespace Daldevel.RemoteDesktopManager.Managers
         {
             var backup = folder + ".bak";
 
-            var backupIndex = backup;
+            var backupPath = backup;
 
             // Picks the first unused name: ".bak", then ".bak2", ".bak3" and so on; ".bak1" is
             // never used.
-            for (var i = 1; Directory.Exists(backupIndex); i++)
+            for (var i = 1; Directory.Exists(backupPath); i++)
             {
-                backupIndex = backup + (i + 1);
+                backupPath = backup + (i + 1);
             }
 
             try
             {
-                FileUtils.CopyDirectoryContent(folder, backupIndex);
+                FileUtils.CopyDirectoryContent(folder, backupPath);
             }
             catch (Exception ex)
             {

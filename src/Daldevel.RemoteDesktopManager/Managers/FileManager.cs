@@ -54,7 +54,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         public static string LocalOptionFileNameRaw => Path.Combine(ApplicationHomeDirectory, BaseOptionFileName);
 
-        public static string LocalRoamingOptionFileNameRaw => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.DoNotVerify), LocalApplicationSubDirectory, BaseOptionFileName);
+        public static string RoamingOptionFileNameRaw => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.DoNotVerify), LocalApplicationSubDirectory, BaseOptionFileName);
 
         /// <summary>
         /// An option file beside the executable.

@@ -56,7 +56,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             // Holds the host without its port for the remote desktop, VNC, SSH and SFTP cases; the
             // tunnel block reuses it as the tunnel host when ssh_tunnel_server is empty. It stays
             // empty for EXEC and WWW, which never build a tunnel.
-            var connectionStr = string.Empty;
+            var hostWithoutPort = string.Empty;
 
             // The protocol value is matched case-sensitively, so "rdp" in lower case falls to the
             // default branch and the import is rejected as unsupported.
@@ -76,10 +76,10 @@ namespace Daldevel.RemoteDesktopManager.Managers
                         connection.RDP.PromptCredentialOnce = true;
 
                         connection.UsesHardDrives = false;
-                        // Url keeps any ":port" suffix from the server value, while connectionStr
+                        // Url keeps any ":port" suffix from the server value, while hostWithoutPort
                         // gets the trimmed host used for a possible tunnel.
                         connection.Url = iniParser.GetSetting("remmina", "server") ?? string.Empty;
-                        connectionStr = BusinessHelper.TrimPort(connection.Url);
+                        hostWithoutPort = BusinessHelper.TrimPort(connection.Url);
                         connection.RDP.UserName = iniParser.GetSetting("remmina", "username") ?? string.Empty;
 
                         connection.RDP.Domain = iniParser.GetSetting("remmina", "domain") ?? string.Empty;
@@ -255,7 +255,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 case "GVNC":
                     {
                         connection.ConnectionType = ConnectionType.VNC;
-                        connection.VNC.Host = connectionStr = BusinessHelper.TrimPort(iniParser.GetSetting("remmina", "server"));
+                        connection.VNC.Host = hostWithoutPort = BusinessHelper.TrimPort(iniParser.GetSetting("remmina", "server"));
                         // The port comes from the same server string that TrimPort strips for the
                         // host, for example "host:5901" gives host "host" and port 5901. What a
                         // value without a port yields depends on ExtractPort's default.
@@ -263,10 +263,10 @@ namespace Daldevel.RemoteDesktopManager.Managers
                         connection.VNC.DisableClipboard = iniParser.GetSetting("remmina", "disableclipboard") == "1";
                         // Lossy encoding maps to JPEG level 6 and anything else to level 1.
                         connection.VNC.JPEGCompressionLevel = iniParser.GetSetting("remmina", "lossy_encoding") == "1" ? 6 : 1;
-                        var depth_profile = iniParser.GetSetting("remmina", "depth_profile");
+                        var depthProfile = iniParser.GetSetting("remmina", "depth_profile");
                         // Depth profiles 2 and 3 both map to 256 colors; unknown or missing values
                         // leave the depth on Auto.
-                        connection.VNC.ScreenColorDepth = depth_profile switch
+                        connection.VNC.ScreenColorDepth = depthProfile switch
                         {
                             "1" => VNCColorDepth.Color64K,
                             "2" or "3" => VNCColorDepth.Color256Colors,
@@ -279,7 +279,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                     break;
                 case "SSH":
                     connection.ConnectionType = ConnectionType.SSHShell;
-                    connection.Terminal.Host = connectionStr = BusinessHelper.TrimPort(iniParser.GetSetting("remmina", "server") ?? string.Empty);
+                    connection.Terminal.Host = hostWithoutPort = BusinessHelper.TrimPort(iniParser.GetSetting("remmina", "server") ?? string.Empty);
                     connection.Terminal.HostPort = BusinessHelper.ExtractPort(iniParser.GetSetting("remmina", "server"));
 
                     // ssh_auth 1 selects a key file, 2 the agent and 4 GSSAPI. Other values,
@@ -383,7 +383,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                     break;
                 case "SFTP":
                     connection.ConnectionType = ConnectionType.SFTP;
-                    connection.Ftp.Host = connectionStr = BusinessHelper.TrimPort(iniParser.GetSetting("remmina", "server") ?? string.Empty);
+                    connection.Ftp.Host = hostWithoutPort = BusinessHelper.TrimPort(iniParser.GetSetting("remmina", "server") ?? string.Empty);
                     // SFTP runs over SSH, so 22 is the fallback port when the server value has no
                     // port.
                     connection.Ftp.Port = BusinessHelper.ExtractPort(iniParser.GetSetting("remmina", "server"), 22);
@@ -469,7 +469,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 // 22.
                 if (string.IsNullOrEmpty(sshTunnelServer))
                 {
-                    tunnelConnection.Terminal.Host = connectionStr;
+                    tunnelConnection.Terminal.Host = hostWithoutPort;
                     tunnelConnection.Terminal.HostPort = 22;
                 }
                 else
@@ -726,8 +726,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 var rdpFile = WriteToRDP(engine, connection, openConnectionMode);
 
                 var fileName = fileNames[i];
-                var rdpFileName1 = FileUtils.GetFileNameWithoutExtension(fileName);
-                var rdpFileName2 = FileUtils.GetExtension(fileName);
+                var baseName = FileUtils.GetFileNameWithoutExtension(fileName);
+                var extension = FileUtils.GetExtension(fileName);
 
                 // An existing file is not overwritten: " (1)" to " (99)" are tried before the
                 // extension, for example "a.rdp" becomes "a (1).rdp". After 99 tries the loop
@@ -739,7 +739,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                     if (index > 99)
                         break;
                     fileName = FileUtils.Combine(FileUtils.GetDirectoryName(fileName),
-                        $"{rdpFileName1} ({index}){rdpFileName2}");
+                        $"{baseName} ({index}){extension}");
                 }
 
                 // The file is written as UTF-16 (Encoding.Unicode), which writes a byte order

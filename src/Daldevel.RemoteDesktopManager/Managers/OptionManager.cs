@@ -92,15 +92,15 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 {
                     string doc = File.ReadAllText(FileManager.CurrentOptionFileName);
 
-                    var endpos = doc.IndexOf("<UIScaleFactor>");
+                    var startPos = doc.IndexOf("<UIScaleFactor>");
 
-                    if (endpos > 0)
+                    if (startPos > 0)
                     {
-                        var lastPos = doc.IndexOf("</UIScaleFactor>", endpos);
+                        var endPos = doc.IndexOf("</UIScaleFactor>", startPos);
 
-                        if (lastPos > endpos)
+                        if (endPos > startPos)
                         {
-                            var valueStr = doc.Substring(endpos + "<UIScaleFactor>".Length, lastPos - endpos - "<UIScaleFactor>".Length);
+                            var valueStr = doc.Substring(startPos + "<UIScaleFactor>".Length, endPos - startPos - "<UIScaleFactor>".Length);
 
                             if (double.TryParse(valueStr, NumberStyles.Any, CultureInfo.InvariantCulture, out double value))
                                 return value;
@@ -586,7 +586,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 {
                     // A failed load keeps the current or new analytics object. No backup file is
                     // used for analytics.
-                    OptionAnalytics = (OptionAnalytics)SerializationManager.LoadObjectFromFileNotNull<OptionAnalytics>(FileManager.CurrentOptionAnalyticsFileName);
+                    OptionAnalytics = SerializationManager.LoadObjectFromFileNotNull<OptionAnalytics>(FileManager.CurrentOptionAnalyticsFileName);
 
                 }
                 catch (Exception ex)
@@ -732,8 +732,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
             switch (FileManager.OptionSource)
             {
                 case FileManager.OptionSourceEnum.LocalApplicationSettings:
-                    if (File.Exists(FileManager.LocalRoamingOptionFileNameRaw))
-                        File.Copy(FileManager.LocalRoamingOptionFileNameRaw, FileManager.CurrentOptionFileName);
+                    if (File.Exists(FileManager.RoamingOptionFileNameRaw))
+                        File.Copy(FileManager.RoamingOptionFileNameRaw, FileManager.CurrentOptionFileName);
                     else if (File.Exists(FileManager.RootOptionFileName))
                         File.Copy(FileManager.RootOptionFileName, FileManager.CurrentOptionFileName);
                     break;
@@ -1024,9 +1024,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             // Exceptions from parsing the default file are not caught here.
             var option = OptionManager.LoadOptionFromFile(FileManager.DefaultConfigurationFileName);
 
-            var useNewconfiguration = option.CustomInstallerUseNewConfiguration;
-
-            return useNewconfiguration;
+            return option.CustomInstallerUseNewConfiguration;
 
         }
 

@@ -13,7 +13,7 @@ namespace Daldevel.RemoteDesktopManager.Managers;
 /// </summary>
 public static class PortKnockManager
 {
-    private const string LOG_PATH = "PortKnocks.log";
+    private const string LOG_FILE_NAME = "PortKnocks.log";
 
     private static PortKnockClient client;
 
@@ -33,7 +33,7 @@ public static class PortKnockManager
             else
                 dir = FileManager.CurrentOptionDirectory;
 
-            return FileUtils.Combine(dir, LOG_PATH);
+            return FileUtils.Combine(dir, LOG_FILE_NAME);
         }
     }
 

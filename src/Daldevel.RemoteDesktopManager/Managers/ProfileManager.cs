@@ -194,12 +194,12 @@ public static class ProfileManager
         if (!OptionManager.Options.IsDebugLevel(DebugLevel.ProfileTimings))
             return;
 
-        int time = (int)lineProfiles[name];
+        int startTick = (int)lineProfiles[name];
 
-        int sub = 0;
+        int previousTotal = 0;
         if (profiles.ContainsKey(name))
-            sub = (int)profiles[name];
+            previousTotal = (int)profiles[name];
 
-        profiles[name] = sub + Environment.TickCount - time;
+        profiles[name] = previousTotal + Environment.TickCount - startTick;
     }
 }

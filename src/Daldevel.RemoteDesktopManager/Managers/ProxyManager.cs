@@ -37,24 +37,24 @@ public static class ProxyManager
         /// </summary>
         public static HttpEnvironmentProxyCredentials TryCreate(Uri httpProxy, Uri httpsProxy)
         {
-            NetworkCredential cred1 = null;
-            NetworkCredential cred2 = null;
+            NetworkCredential httpCred = null;
+            NetworkCredential httpsCred = null;
 
             if (httpProxy != null)
             {
                 // userinfo is everything before the first ',' or '@' found in uri
-                cred1 = GetCredentialsFromString(httpProxy.UserInfo);
+                httpCred = GetCredentialsFromString(httpProxy.UserInfo);
             }
 
             if (httpsProxy != null)
             {
                 // userinfo is everything before the first ',' or '@' found in uri
-                cred2 = GetCredentialsFromString(httpsProxy.UserInfo);
+                httpsCred = GetCredentialsFromString(httpsProxy.UserInfo);
             }
 
-            if (cred1 != null || cred2 != null)
+            if (httpCred != null || httpsCred != null)
             {
-                return new HttpEnvironmentProxyCredentials(httpProxy, cred1, httpsProxy, cred2);
+                return new HttpEnvironmentProxyCredentials(httpProxy, httpCred, httpsProxy, httpsCred);
             }
 
             return null;
@@ -554,18 +554,18 @@ public static class ProxyManager
         if (proxySettings.ProxySettingType == ProxySettingType.NoProxy)
             return NoProxy;
 
-        string http = BusinessHelper.AddPortToHost(proxySettings.Address, proxySettings.Port);
+        string proxyAddress = BusinessHelper.AddPortToHost(proxySettings.Address, proxySettings.Port);
 
         IWebProxy res;
         if (string.IsNullOrEmpty(proxySettings.BypassList))
-            res = new WebProxy(http, proxySettings.BypassOnLocal);
+            res = new WebProxy(proxyAddress, proxySettings.BypassOnLocal);
         else
         {
             // Custom bypass entries are separated by ';', unlike the ',' used for environment and
             // GNOME lists. Wildcard entries such as "*.example.com" are turned into regexes; the
             // others are regexes already.
             string[] bypass = proxySettings.BypassList.Split(';');
-            res = new WebProxy(http, proxySettings.BypassOnLocal, bypass.Select(entry => entry.Contains('*') ? ConvertBypassListToRegex([entry])[0] : entry).ToArray());
+            res = new WebProxy(proxyAddress, proxySettings.BypassOnLocal, bypass.Select(entry => entry.Contains('*') ? ConvertBypassListToRegex([entry])[0] : entry).ToArray());
         }
 
         res.Credentials = GetProxyNetworkCredential(proxySettings);

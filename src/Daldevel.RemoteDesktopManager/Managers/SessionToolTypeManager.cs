@@ -88,7 +88,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         if (descriptor.ConnectionType == sessionToolConnectionType && descriptor.SubType.NullToEmpty().Equals(connectionSubType.NullToEmpty(), StringComparison.OrdinalIgnoreCase))
         {
           // The first match is turned into an engine-bound instance and stored on the engine, so
-          // later lookups for this pair return it from line 67.
+          // later lookups for this pair return it from the engine's registry above.
           return engine.Descriptor.AddSessionToolConnectionType(sessionToolConnectionType, connectionSubType, descriptor.NewInstance(engine));
         }
       }
@@ -271,7 +271,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
       }
 
       // Sub data is captured before serialization so it can be put back after the string round
-      // trip at line 286.
+      // trip below.
       ConnectionSubData savedSubData = new ConnectionSubData(sessionTool);
 
       // The tool is serialized to text so variables can be substituted across every field at once,
@@ -292,7 +292,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         if (connectionToParse.Contains("$USERNAME$"))
         {
           // Values are XML-encoded because they are inserted into serialized text that is parsed
-          // back at line 280.
+          // back below.
           connectionToParse = connectionToParse.Replace("$USERNAME$", ConnectionManager.ExtractUserName(engine, connection, false).XmlEncode());
         }
         if (connectionToParse.Contains("$DOMAIN$"))

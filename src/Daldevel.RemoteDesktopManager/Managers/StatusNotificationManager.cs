@@ -13,7 +13,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
       {
         this.ContextId = contextId;
         this.MessageId = messageId;
-        this.isTimed = false;
+        this.IsTimed = false;
 
         this.RemovalDateTime = DateTime.MinValue;
       }
@@ -22,13 +22,13 @@ namespace Daldevel.RemoteDesktopManager.Managers
       {
         this.ContextId = contextId;
         this.MessageId = messageId;
-        this.isTimed = true;
+        this.IsTimed = true;
 
         this.RemovalDateTime = removalDateTime;
       }
 
       public uint ContextId { get; set; }
-      public bool isTimed { get; set; }
+      public bool IsTimed { get; set; }
       public uint MessageId { get; set; }
       public DateTime RemovalDateTime { get; set; }
     }

@@ -7,7 +7,7 @@ using System.Threading;
 namespace Daldevel.RemoteDesktopManager.Managers;
 
 /// <summary>
-/// Release user activity on Wayland by tracking inactivity through the <c>ext-idle-notify-v1</c>
+/// Detects user inactivity on Wayland through the <c>ext-idle-notify-v1</c>
 /// Wayland protocol, speaking it natively over the display socket.
 /// <c>wl_display@1.get_registry</c> binds <c>wl_seat</c> and <c>ext_idle_notifier_v1</c>;
 /// an <c>ext_idle_notification_v1</c> then fires after the requested inactivity period, at which

@@ -5,7 +5,7 @@ using System.Timers;
 namespace Daldevel.RemoteDesktopManager.Managers;
 
 /// <summary>
-/// Release user activity on X11 by tracking inactivity through libXss
+/// Detects user inactivity on X11 through libXss
 /// (XScreenSaverQueryInfo), polling the X server's input-idle time on a timer.
 /// </summary>
 internal sealed class X11IdleDetector : IIdleDetector

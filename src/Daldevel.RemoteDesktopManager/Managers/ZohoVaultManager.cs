@@ -146,11 +146,11 @@ public static class ZohoVaultManager
 
     public class ZohoVaultTwoFactor : IUi
     {
-        private ConnectionEngine tm;
+        private ConnectionEngine engine;
 
         public ZohoVaultTwoFactor(ConnectionEngine engine)
         {
-            tm = engine;
+            this.engine = engine;
         }
 
         public OneOf.OneOf<CaptchaSolution, Canceled> SolveCaptcha(byte[] image, int attempt, CancellationToken cancellationToken)
@@ -161,7 +161,7 @@ public static class ZohoVaultManager
 
         public Passcode ProvideGoogleAuthPasscode()
         {
-            return new Passcode(UIService.ShowZohoVaultTwoFactorAuthentification(tm), false);
+            return new Passcode(UIService.ShowZohoVaultTwoFactorAuthentification(engine), false);
         }
     }
 }

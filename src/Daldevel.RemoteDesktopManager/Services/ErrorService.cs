@@ -15,9 +15,9 @@ namespace Daldevel.RemoteDesktopManager.Services
             return ErrorManager.AsException<T>(exception, messages);
         }
 
-        public string BuildErrorDetails(Exception parametersException)
+        public string BuildErrorDetails(Exception exception)
         {
-            return ErrorManager.BuildErrorDetails(parametersException);
+            return ErrorManager.BuildErrorDetails(exception);
         }
 
         public string GetErrorReportContent(string content, bool includeDiagnostic, string details = null)

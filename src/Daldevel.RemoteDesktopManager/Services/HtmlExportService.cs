@@ -53,7 +53,7 @@ namespace Daldevel.RemoteDesktopManager.Services
         {
             if (dateTime == null)
                 return string.Empty;
-            if (isUtc == false)
+            if (!isUtc)
                 return FormatManager.ToAgoString(dateTime, addSuffix);
 
             return FormatManager.UtcToAgoString(dateTime, addSuffix, false);

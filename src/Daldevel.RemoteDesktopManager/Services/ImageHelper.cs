@@ -25,7 +25,7 @@ public static class ImageHelper
             {
                 // The pixbuf is read before the loader is closed and disposed in the finally
                 // block.
-                return (Gdk.Pixbuf)loader.Pixbuf;
+                return loader.Pixbuf;
             }
             finally
             {
@@ -33,7 +33,7 @@ public static class ImageHelper
                 loader.Dispose();
             }
         }
-        catch (Exception exception)
+        catch (Exception)
         {
             // The loader can reject a correct svg; render it with Skia instead.
             return ConvertSVGToPNG(content, size);

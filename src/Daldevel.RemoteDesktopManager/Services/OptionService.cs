@@ -545,12 +545,12 @@ public partial class OptionService : Daldevel.RemoteDesktopManager.Services.IOpt
     /// </summary>
     public Daldevel.RemoteDesktopManager.Business.AIConfiguration ToAIConfiguration()
     {
-        Daldevel.RemoteDesktopManager.Business.AIConfiguration aIConfiguration = Options.AI.Clone();
+        Daldevel.RemoteDesktopManager.Business.AIConfiguration configuration = Options.AI.Clone();
         // Clone may yield null, in which case null is returned and no key is set.
-        if (aIConfiguration != null)
+        if (configuration != null)
         {
-            aIConfiguration.APIKey = OptionSensitive.AIApiKey;
+            configuration.APIKey = OptionSensitive.AIApiKey;
         }
-        return aIConfiguration;
+        return configuration;
     }
 }

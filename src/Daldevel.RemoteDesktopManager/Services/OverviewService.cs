@@ -49,7 +49,7 @@ public class OverviewService : Daldevel.RemoteDesktopManager.Services.IOverviewS
         return Daldevel.RemoteDesktopManager.Managers.OverviewManager.GetRowTable(cols, rows, showWhenNoData);
     }
 
-    public string GetRowValueDate(System.Nullable<System.DateTime> dateTime, bool longDateFormat = false)
+    public string GetRowValueDate(DateTime? dateTime, bool longDateFormat = false)
     {
         return Daldevel.RemoteDesktopManager.Managers.OverviewManager.GetRowValueDate(dateTime, longDateFormat);
     }
@@ -58,7 +58,7 @@ public class OverviewService : Daldevel.RemoteDesktopManager.Services.IOverviewS
     /// A null date gives an empty string. isUtc picks the UTC variant, so a UTC value is not
     /// shifted twice; addSuffix is forwarded to both.
     /// </summary>
-    public string GetRowValueDateAgo(System.Nullable<System.DateTime> dateTime, bool isUtc = false, bool addSuffix = true)
+    public string GetRowValueDateAgo(DateTime? dateTime, bool isUtc = false, bool addSuffix = true)
     {
         if (dateTime == null)
         {
@@ -80,7 +80,7 @@ public class OverviewService : Daldevel.RemoteDesktopManager.Services.IOverviewS
     /// A null date gives an empty string; otherwise the value is formatted with the short date
     /// format from FormatManager (false selects it).
     /// </summary>
-    public string ToDateString(System.Nullable<System.DateTime> dateTime)
+    public string ToDateString(DateTime? dateTime)
     {
         if (dateTime == null)
         {

@@ -109,7 +109,7 @@ namespace Daldevel.RemoteDesktopManager.Business.Options
             LoadSessionToolInSessions = true;
             UseConnectionLoaderManager = true;
 
-            ProfilerLevel = 1;
+            ProfilerLevel = (int)Daldevel.RemoteDesktopManager.ProfilerLevel.Normal;
             ProfilerShowByThread = true;
 
             TodoFilterOption = new TodoFilterOption();
@@ -293,8 +293,8 @@ namespace Daldevel.RemoteDesktopManager.Business.Options
 
             SynchronizerEnableExecution = true;
 
-            // Matches [DefaultValue(19443)]... the attribute is absent here, so any non-zero port
-            // is written out on every save.
+            // HttpBrowserLinkerRDMPort has no [DefaultValue], so the port is written out on every
+            // save.
             HttpBrowserLinkerRDMPort = 19443;
             WebBrowserExtensionMode = WebBrowserExtensionMode.SideBySide;
 
@@ -721,11 +721,11 @@ namespace Daldevel.RemoteDesktopManager.Business.Options
 
                 // Only entries with a Path are kept. The order of the remaining entries is
                 // preserved.
-                foreach (var t in value)
+                foreach (var entry in value)
                 {
-                    if (!string.IsNullOrEmpty(t.Path))
+                    if (!string.IsNullOrEmpty(entry.Path))
                     {
-                        customInstallationPathList.Add(t);
+                        customInstallationPathList.Add(entry);
                     }
                 }
             }
@@ -1000,9 +1000,9 @@ namespace Daldevel.RemoteDesktopManager.Business.Options
                     return;
                 }
 
-                foreach (var t in value)
+                foreach (var filter in value)
                 {
-                    filters.Add(t);
+                    filters.Add(filter);
                 }
             }
         }
@@ -1443,9 +1443,9 @@ namespace Daldevel.RemoteDesktopManager.Business.Options
                     return;
                 }
 
-                foreach (var t in value)
+                foreach (var filter in value)
                 {
-                    logMessageFilters.Add(t);
+                    logMessageFilters.Add(filter);
                 }
             }
         }
@@ -1484,9 +1484,9 @@ namespace Daldevel.RemoteDesktopManager.Business.Options
                     return;
                 }
 
-                foreach (var t in value)
+                foreach (var comment in value)
                 {
-                    logOnCloseCommentsFilters.Add(t);
+                    logOnCloseCommentsFilters.Add(comment);
                 }
             }
         }
@@ -1525,9 +1525,9 @@ namespace Daldevel.RemoteDesktopManager.Business.Options
                     return;
                 }
 
-                foreach (var t in value)
+                foreach (var comment in value)
                 {
-                    logOnOpenCommentsFilters.Add(t);
+                    logOnOpenCommentsFilters.Add(comment);
                 }
             }
         }
@@ -1664,11 +1664,11 @@ namespace Daldevel.RemoteDesktopManager.Business.Options
             {
                 var retVal = new List<string>();
 
-                foreach (var filter in QuickConnect)
+                foreach (var entry in QuickConnect)
                 {
-                    if (!string.IsNullOrEmpty(filter.NullToEmpty().Trim()))
+                    if (!string.IsNullOrEmpty(entry.NullToEmpty().Trim()))
                     {
-                        retVal.Add(filter);
+                        retVal.Add(entry);
                     }
                 }
 
@@ -1683,9 +1683,9 @@ namespace Daldevel.RemoteDesktopManager.Business.Options
                     return;
                 }
 
-                foreach (var t in value)
+                foreach (var entry in value)
                 {
-                    quickConnect.Add(t);
+                    quickConnect.Add(entry);
                 }
             }
         }
@@ -1834,9 +1834,9 @@ namespace Daldevel.RemoteDesktopManager.Business.Options
                     return;
                 }
 
-                foreach (var t in value)
+                foreach (var filter in value)
                 {
-                    savedLogFilterList.Add(t);
+                    savedLogFilterList.Add(filter);
                 }
             }
         }
@@ -2455,9 +2455,7 @@ namespace Daldevel.RemoteDesktopManager.Business.Options
         /// </summary>
         public override string GetGlobalAddOnSettings(Guid addOnId)
         {
-            var option = FindGlobalAddOnSettings(addOnId);
-
-            return option?.Data;
+            return FindGlobalAddOnSettings(addOnId)?.Data;
         }
 
         /// <summary>
@@ -2475,7 +2473,7 @@ namespace Daldevel.RemoteDesktopManager.Business.Options
         /// </summary>
         public TerminalColorList GetSSHTerminalColorList()
         {
-            var colorList = new TerminalColorList
+            return new TerminalColorList
             {
                 ColorDefaultForeground = this.SSHTerminalColorDefaultForeground,
                 ColorDefaultBackground = this.SSHTerminalColorDefaultBackground,
@@ -2500,8 +2498,6 @@ namespace Daldevel.RemoteDesktopManager.Business.Options
                 ColorANSIWhite = this.SSHTerminalColorNormalWhite,
                 ColorANSIWhiteBold = this.SSHTerminalColorBrightWhite,
             };
-
-            return colorList;
         }
 
         /// <summary>
@@ -2770,9 +2766,9 @@ namespace Daldevel.RemoteDesktopManager.Business.Options
                     return;
                 }
 
-                foreach (var t in value)
+                foreach (var thumbprint in value)
                 {
-                    applicationKnownCertificates.Add(t);
+                    applicationKnownCertificates.Add(thumbprint);
                 }
             }
         }
@@ -2855,21 +2851,21 @@ namespace Daldevel.RemoteDesktopManager.Business.Options
                 return value;
             }
 
-            var connectionTemplate = new List<Connection>();
+            var migratedTemplates = new List<Connection>();
             needSave = false;
             foreach (Connection item in value)
             {
                 // Every incoming template is marked as local before migration, including those
                 // that do not migrate. So the input objects are changed.
                 item.LocalTemplate = true;
-                var migratedTempalte = MigrateSubConnectionsAction.MigrateTemplate(null, item);
+                var migratedTemplate = MigrateSubConnectionsAction.MigrateTemplate(null, item);
                 // MigrateTemplate returning null means there was nothing to migrate. The original
                 // item is kept in that case.
-                connectionTemplate.Add(migratedTempalte ?? item);
-                needSave = needSave || migratedTempalte != null;
+                migratedTemplates.Add(migratedTemplate ?? item);
+                needSave = needSave || migratedTemplate != null;
             }
 
-            return connectionTemplate.ToArray();
+            return migratedTemplates.ToArray();
         }
 
         [DefaultValue(EventMessagePromptMode.Default)]
@@ -3100,13 +3096,13 @@ namespace Daldevel.RemoteDesktopManager.Business.Options
         /// Returns the ciphertext to save. It uses Key() first, then wraps that result with the
         /// master key when password encryption is on and a master key is loaded. When locked, when
         /// the live value is empty while a ciphertext that could not be opened is parked, or when
-        /// encryption throws, it returns plainValue, the parked ciphertext from load (null if none).
+        /// encryption throws, it returns parkedCiphertext, the ciphertext parked at load (null if none).
         /// </summary>
-        private string EncryptTwoFactorValue(string value, string plainValue)
+        private string EncryptTwoFactorValue(string value, string parkedCiphertext)
         {
-            if (IsTwoFactorLocked() || string.IsNullOrEmpty(value) && plainValue != null)
+            if (IsTwoFactorLocked() || string.IsNullOrEmpty(value) && parkedCiphertext != null)
             {
-                return plainValue;
+                return parkedCiphertext;
             }
 
             try
@@ -3131,7 +3127,7 @@ namespace Daldevel.RemoteDesktopManager.Business.Options
                 // Only DaldevelCryptoException is caught. Other exceptions reach the caller of the
                 // getter, which is the XML save.
                 LogManager.LogDebug(ex, false, true);
-                return plainValue;
+                return parkedCiphertext;
             }
         }
 
@@ -3206,8 +3202,8 @@ namespace Daldevel.RemoteDesktopManager.Business.Options
             // We need to serialize the local terminal env if we have more than the default settings TERM, SHELL
             return !(
                 LocalTerminalEnv.Length == 2 &&
-                LocalTerminalEnv.Any(var => var.Name == "TERM" && var.Value == "xterm-256color") &&
-                LocalTerminalEnv.Any(var => var.Name == "SHELL" && var.Value == "/bin/sh")
+                LocalTerminalEnv.Any(variable => variable.Name == "TERM" && variable.Value == "xterm-256color") &&
+                LocalTerminalEnv.Any(variable => variable.Name == "SHELL" && variable.Value == "/bin/sh")
              );
         }
 
