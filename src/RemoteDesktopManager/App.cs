@@ -62,7 +62,7 @@ public class App : Gtk.Application
             // "fr/Foo.dll"; returning null lets the default resolution failure stand.
             var rootPath = Path.GetDirectoryName(SystemManager.AssemblyExecutingLocation) ?? string.Empty;
             var runtime = System.Runtime.InteropServices.RuntimeInformation.IsOSPlatform(System.Runtime.InteropServices.OSPlatform.Windows) ? "win" : "unix";
-            var path = Path.Combine(rootPath, "runtimes", runtime ?? "", "lib", "net6.0", formattedAssemblyName);
+            var path = Path.Combine(rootPath, "runtimes", runtime, "lib", "net6.0", formattedAssemblyName);
             if (!File.Exists(path))
                 path = Path.Combine(rootPath, cultureName, formattedAssemblyName);
             if (!File.Exists(path))
@@ -141,10 +141,10 @@ public class App : Gtk.Application
             var args = GLib.Marshaller.PtrToStringArrayGFree(g_application_command_line_get_arguments(command_line.Handle, out _))[1..];
             var exitCode = ConsoleManager.ProcessArguments(args);
             // Null or 0 from argument processing maps to exit status 0; anything else maps to 1.
-            int id = exitCode == null || exitCode == 0 ? 0 : 1;
-            command_line.ExitStatus = id;
+            int exitStatus = exitCode == null || exitCode == 0 ? 0 : 1;
+            command_line.ExitStatus = exitStatus;
             command_line.Dispose();
-            return id;
+            return exitStatus;
         }
         finally
         {

@@ -105,13 +105,13 @@ namespace Daldevel.RemoteDesktopManager
                     return;
 
                 var internalPlatformSettings = avaloniaApp.PlatformSettings;
-                var platfromSettingsType = internalPlatformSettings?.GetType();
+                var platformSettingsType = internalPlatformSettings?.GetType();
                 // Workaround for a potential Avalonia bug that is causing text to be not readable
                 // - GTK passes `Tree.SelectedItemBackgroundBrush` as the system accent color, but it isn't correctly registered in Avalonia, causing black text on highlighted elements (e.g. selected item in `WindowTabControl`)
-                var accentProp = platfromSettingsType?.GetField("_accentColor", BindingFlags.NonPublic | BindingFlags.Instance);
+                var accentField = platformSettingsType?.GetField("_accentColor", BindingFlags.NonPublic | BindingFlags.Instance);
                 // Reads a private Avalonia field by reflection; if the field is absent or null,
                 // the accent color is supplied here instead.
-                var hasAccent = accentProp?.GetValue(internalPlatformSettings) != null;
+                var hasAccent = accentField?.GetValue(internalPlatformSettings) != null;
                 
                 if (!hasAccent)
                 {
@@ -119,9 +119,9 @@ namespace Daldevel.RemoteDesktopManager
                     
                     var detectedAccent = DetectSystemAccentColor(gtkSettings);
                     // Used when neither GTK nor the theme name yields a color.
-                    var fallbackAccent = detectedAccent ?? Color.Parse("#0067c0");
+                    var accent = detectedAccent ?? Color.Parse("#0067c0");
 
-                    SetAvaloniaAccentColor(avaloniaApp, fallbackAccent);
+                    SetAvaloniaAccentColor(avaloniaApp, accent);
                     
                     // WARNING: Register a callback that retrieves the value after the desktop theme is completely loaded, and RE-SET AVALONIA's accent color. Sadly, if we poll the value too soon, it won't be loaded correctly yet. Not sure of a better way to handle this...
                     if (gtkSettings != null)

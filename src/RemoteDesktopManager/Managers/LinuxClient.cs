@@ -1,6 +1,5 @@
 using Client;
 using System;
-using IOPath = System.IO.Path;
 using Daldevel.RemoteDesktopManager.Business;
 
 namespace Daldevel.RemoteDesktopManager.Managers

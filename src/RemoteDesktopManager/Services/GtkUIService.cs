@@ -120,8 +120,7 @@ namespace Daldevel.RemoteDesktopManager.Services
                     dialog.AddFilter(fileFilter);
                 }
 
-                var selected = dialog.Run() == (int)ResponseType.Accept ? dialog.Filenames : Array.Empty<string>();
-                return selected;
+                return dialog.Run() == (int)ResponseType.Accept ? dialog.Filenames : Array.Empty<string>();
             });
 
             onSelected(files);
