@@ -7,9 +7,6 @@ namespace Daldevel.NativeSessions
     public struct RDPConnectionResult
     {
         public int ErrorCode { get; set; }
-        /// <summary>
-        /// Spelled as written; renaming it changes the public member name.
-        /// </summary>
         public bool Succesful { get; set; }
     }
 }
