@@ -664,7 +664,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 CertificateManager.AddHostCertificatePair(hostname, c);
             }
 
-            return (result == DialogResult.OK || result == DialogResult.Yes);
+            return accepted;
         }
 
         private static string GetStringFromHash(byte[] hash)
